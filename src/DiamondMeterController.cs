@@ -1,0 +1,102 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows collected diamonds as a number plus a sliding bar. FillupValue must be set to a positive
+/// number before Start runs, or the bar math uses -1.
+/// </summary>
+public class DiamondMeterController : MonoBehaviour
+{
+	private tk2dTextMesh meterValue;
+	private GameObject bar;
+	private tk2dClippedSprite barSprite;
+	
+	private GameController gameController;
+	private SpawnController spawnController;
+	
+	private Vector3 initialBarPos;
+	
+	private float fillupDist;
+	private float newX;
+	
+	private float _fillupValue = -1f;
+	private float clipValue = 0.9f;
+	
+	private float refreshDelta = 0f;
+	private float barDelta = 0f;
+	
+	private bool doUpdate = true;
+	
+	public float FillupValue
+	{
+		get { return _fillupValue; }
+		set { _fillupValue = value; }
+	}
+	
+	void Awake() {
+		gameController = GameObject.Find(GameParams.GAME_CONTROLLER_NAME).GetComponent<GameController>();
+		spawnController = GameObject.Find(GameParams.GAME_CONTROLLER_NAME).GetComponent<SpawnController>();
+		
+		meterValue = GameUtils.FindChild(gameObject, "value").GetComponent<tk2dTextMesh>();
+		bar = GameUtils.FindChild(gameObject, "bar");
+		barSprite = bar.GetComponent<tk2dClippedSprite>();
+	}
+	
+	void Start() {
+		// A clip x of 0.9 leaves only a thin strip of the bar showing at zero diamonds.
+		barSprite.ClipRect = new Rect(clipValue, 0, 1f, 1f);
+		initialBarPos = bar.transform.localPosition;
+		newX = initialBarPos.x;
+		// The bar is assumed to start left of its parent's origin, so the full run ends at x = 0.
+		fillupDist = Mathf.Abs(initialBarPos.x);
+		UpdateMeter();
+	}
+	
+	void Update() {
+		refreshDelta += Time.deltaTime;
+		barDelta += Time.deltaTime;
+		
+		// Text changes are committed at most once every 0.2 s, and only after UpdateMeter has
+		// flagged a change.
+		if (refreshDelta > 0.2f && doUpdate) { // throttling
+			refreshDelta = 0f;
+			doUpdate = false;
+			meterValue.Commit();
+		}
+		
+		// The bar only slides right, at 200 units per second, and snaps back if it passes the
+		// target x.
+		if (bar.transform.localPosition.x < newX)
+			bar.transform.Translate(Vector3.right * Time.deltaTime * 200f, Space.Self);
+		if (bar.transform.localPosition.x > newX)
+			bar.transform.localPosition = new Vector3(newX,
+			                                             bar.transform.localPosition.y,
+			                                             bar.transform.localPosition.z);
+	}
+	
+	public void UpdateMeter() {
+		meterValue.text =  string.Empty +  GameState.DIAMONDS_COLLECTED;
+		doUpdate = true;
+		
+		UpdateBar(GameState.DIAMONDS_COLLECTED);
+	}
+	
+	void UpdateBar(float currentValue) {
+		// Counts above the target leave the bar where it last stood.
+		if (currentValue > _fillupValue)
+			return;
+		
+		// For example, with the bar at x = -200 and a target of 20, 5 diamonds move it to x = -150
+		// and set the clip x to 0.675.
+		float dist = currentValue * fillupDist / _fillupValue;
+		newX = initialBarPos.x + dist;
+		
+		float newClipWidth = currentValue * clipValue / _fillupValue;
+		barSprite.ClipRect = new Rect(clipValue - newClipWidth, 0, 1f, 1f);
+	}
+	
+	public void Fanfare() {
+		Vector3 locationV = gameObject.transform.position;
+		locationV = new Vector3(locationV.x, locationV.y, locationV.z - 5);
+		spawnController.SpawnIngameMenuParicles(locationV, gameObject.transform, 30);
+	}
+}

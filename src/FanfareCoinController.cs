@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Placed on pooled fanfare coins. iTween calls FanfareCoinDone when the coin's move ends.
+/// </summary>
+public class FanfareCoinController : MonoBehaviour
+{
+	public FanfareCoinController() {
+	}
+
+	public void FanfareCoinDone() {
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class NonPoolableItemController : AbstractItemController {
+	
+  public NonPoolableItemController() 
+  {
+  }
+
+	/// <summary>
+	/// Unregisters from the spawn controller before destroying the object.
+	/// </summary>
+	public override void DestroyItem()
+	{
+      spawnController.RemoveSpawnedItem(gameObject);	  
+	  Destroy(gameObject);
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no state or behaviour; its methods are empty.
+/// </summary>
+public class RoadPart : MonoBehaviour {
+
+  public RoadPart()
+  {
+  }
+
+  void Awake() 
+  {
+  }
+
+  void Start() 
+  {
+  }
+
+  void Update() 
+  {
+  }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it has no behaviour.
+/// </summary>
+public class StarterController : MonoBehaviour {
+
+	void Start() {
+	}
+}
