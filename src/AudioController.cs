@@ -46,7 +46,7 @@ public class AudioController : MonoBehaviour {
 	/// is read from GameParams.SOUND_ENABLED.
 	/// </summary>
 	public void SetSound() {
-		if (MainMenuController.SCREEN != MainMenuController.MENU) {
+		if (MainMenuController.SCREEN != MainMenuController.MenuScreen.MAIN_MENU) {
 			return;
 		}
 		Debug.Log("[SetSound] Params.SOUND_ENABLED -> " + GameParams.SOUND_ENABLED);
@@ -65,7 +65,7 @@ public class AudioController : MonoBehaviour {
 	/// the clip's position.
 	/// </summary>
 	public void SetMusic() {
-		if (MainMenuController.SCREEN != MainMenuController.MENU) {
+		if (MainMenuController.SCREEN != MainMenuController.MenuScreen.MAIN_MENU) {
 			return;
 		}
 		Debug.Log("[SetMusic] Params.MUSIC_ENABLED -> " + GameParams.MUSIC_ENABLED);

@@ -123,7 +123,7 @@ public class BeforeStartShopController : MonoBehaviour
 		                                        "oncomplete", "MenuOnScreen",
 		                                        "space", Space.Self));
 
-		if (GameState.GAMEPLAY == GameState.GameplayType.ENDLESS) {
+		if (GameState.GAMEPLAY == GameState.Gameplay.LEVELS) {
 
 			// First goggles tutorial on level 1: only goggles shows at first, free and glowing.
 			// The currency meter and exit are hidden, so the only way on is to take the item.
@@ -183,7 +183,7 @@ public class BeforeStartShopController : MonoBehaviour
 				}
 			}
 		} else {
-			// Outside endless mode the free-visit rule always applies, with no tutorial or level
+			// In endless mode the free-visit rule always applies, with no tutorial or level
 			// layout.
 			int powerupsPrice = PersistManager.GetPowerupsForFreeCounter();
 			if(powerupsPrice % 10 == 0){

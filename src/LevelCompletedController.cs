@@ -166,7 +166,7 @@ public class LevelCompletedController : MonoBehaviour {
 	private int CalculateStars () {
 		int stars = 3;
 
-		if (level.LevelTypeValue == GameParams.LevelType.COINS) {
+		if (level.LevelTypeValue == LevelType.DISTANCE) {
 			if (GameState.COINS_COLLECTED >= level.CriteriumMaxCoins) {
 				stars = 3;
 			} else if (GameState.COINS_COLLECTED >= level.CriteriumMaxCoins / 2) {

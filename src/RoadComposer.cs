@@ -47,7 +47,7 @@ public class RoadComposer : MonoBehaviour {
   /// </summary>
   public static void SetCurrentRoad()
   {
-  if (GameState.GAMEPLAY == GameState.Gameplay.ADVENTURE)
+  if (GameState.GAMEPLAY == GameState.Gameplay.LEVELS)
   {
 		if (GameState.CURRENT_LEVEL_NUM < 10)
 		{

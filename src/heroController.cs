@@ -284,7 +284,7 @@ public class HeroController : NonPoolableItemController {
         GameState.HERO_LANE_POS = _currentLanePos;
 
         // The sound plays only for the first queued move, so quick taps do not stack sounds.
-        if (GameState.CURRENT_STATE == GameState.State.GAME_STATE_PLAY && GameController.SCREEN == GameController.GameScreen.ONGAMING && moves.Count < 2) {
+        if (GameState.CURRENT_STATE == GameState.State.GAME_STATE_PLAY && GameController.SCREEN == GameController.GameScreen.GAME && moves.Count < 2) {
             MusicManager.GetInstance().PlaySound("lane_change");
         }
     }
@@ -347,7 +347,7 @@ public class HeroController : NonPoolableItemController {
 
         GameState.HERO_LANE_POS = _currentLanePos;
 
-        if (GameState.CURRENT_STATE == GameState.State.GAME_STATE_PLAY && GameController.SCREEN == GameController.GameScreen.ONGAMING && moves.Count < 2) {
+        if (GameState.CURRENT_STATE == GameState.State.GAME_STATE_PLAY && GameController.SCREEN == GameController.GameScreen.GAME && moves.Count < 2) {
             MusicManager.GetInstance().PlaySound("lane_change");
         }
     }
@@ -573,8 +573,8 @@ public class HeroController : NonPoolableItemController {
                     GameState.HERO_SPEED_Y += GameState.HERO_SPEED_Y_INCREMENT;
                 }
 
-                // CLASSIC caps speed at the car's MaxSpeed; other modes cap it at twice that.
-                if (GameState.GAMEPLAY == GameState.Gameplay.CLASSIC) {
+                // ENDLESS caps speed at the car's MaxSpeed; other modes cap it at twice that.
+                if (GameState.GAMEPLAY == GameState.Gameplay.ENDLESS) {
                     if (GameState.HERO_SPEED_Y > _maxSpeedTreshold) {
                         GameState.HERO_SPEED_Y = _maxSpeedTreshold;
                     }
