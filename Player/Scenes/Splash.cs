@@ -3,7 +3,17 @@ using static Placeholders;
 
 public static partial class Scenes {
 
-	/// <summary>The first scene: the camera with SplashController, and the res_test text.</summary>
+	private static readonly string[] SOUND_NAMES = {
+		"armor_repair", "bankcar_hit", "calculating_points", "car_crash", "car_selected", "car_side_collision",
+		"coin", "coins_scattering", "countdown_high", "countdown_low", "diamond", "emptyclip", "lane_change",
+		"level_completed", "level_failed", "magnet", "plane", "police_sirene", "power_up_revive", "purchase",
+		"rocket_launched", "start_race", "trophy_unlocked", "whoosh_star"
+	};
+
+	/// <summary>
+	/// The first scene: the camera with SplashController, the res_test text, and the objects kept for
+	/// the whole game (the purchase manager and the music), made only here.
+	/// </summary>
 	private static void Splash() {
 		GameObject camera = Obj(GameParams.MAIN_CAMERA_NAME, null);
 		tk2dCamera tk2d = Add<tk2dCamera>(camera);
@@ -16,5 +26,16 @@ public static partial class Scenes {
 		splash.loadingTextPrefab = Prefab(Sprite("loading_text", null, 200f, 40f));
 
 		Text("res_test", null);
+
+		GameObject purchaseManager = Obj(GameParams.PURCHASE_MANAGER_NAME, null);
+		Add<UnibillPurchaseManager>(purchaseManager).coinsPopupPrefab = CoinsPopupPrefab();
+
+		GameObject music = Obj("music_manager", null);
+		MusicManager musicManager = Add<MusicManager>(music);
+		Add<AudioSource>(Obj("music_source", music));
+		Add<AudioSource>(Obj("sound_source", music));
+		musicManager.menuTheme = new AudioClip("menu_theme");
+		musicManager.engineTheme = new AudioClip("engine_theme");
+		musicManager.sounds = System.Array.ConvertAll(SOUND_NAMES, name => new AudioClip(name));
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unibill (in-app purchases): ready at once, knows no products, and answers every
 // purchase as cancelled (unpaid) unless a test has called PayNextPurchaseForTest().
 using System.Collections.Generic;
+using UnityEngine;
 
 public enum UnibillState {
 	SUCCESS,
@@ -35,6 +36,16 @@ public static class Unibiller {
 
 	private static readonly Dictionary<string, int> purchaseCounts = new Dictionary<string, int>();
 	private static bool payNext;
+
+	static Unibiller() {
+		EngineHost.Resetting += () => {
+			onBillerReady = null;
+			onPurchaseCancelled = null;
+			onPurchaseComplete = null;
+			onPurchaseFailed = null;
+			payNext = false;
+		};
+	}
 
 	public static PurchasableItem[] AllConsumablePurchasableItems {
 		get { return new PurchasableItem[0]; }

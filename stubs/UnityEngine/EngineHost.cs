@@ -24,6 +24,9 @@ namespace UnityEngine {
 		private static HashSet<long> touching = new HashSet<long>();
 		private static int lastOrder;
 
+		/// <summary>Raised by Reset, so the other stand-ins forget what a former run subscribed to them.</summary>
+		internal static event Action Resetting;
+
 		/// <summary>Where the game's log lines go; the console unless a test catches them.</summary>
 		public static Action<string> Printer = Console.WriteLine;
 
@@ -42,7 +45,7 @@ namespace UnityEngine {
 			return root;
 		}
 
-		/// <summary>Forgets every object and restores time, input and saved values (kept in memory, or in the file given).</summary>
+		/// <summary>A new start: forgets every object and restores time, input and saved values (in memory, or in the file given).</summary>
 		public static void Reset(string prefsFile) {
 			foreach (GameObject go in live.ToArray()) {
 				if (go.transform.parentTransform == null) {
@@ -63,6 +66,9 @@ namespace UnityEngine {
 			Input.keysDown.Clear();
 			PlayerPrefs.Reset(prefsFile);
 			Application.loadedLevelName = null;
+			if (Resetting != null) {
+				Resetting();
+			}
 		}
 
 		/// <summary>Loads a scene at once, as at the end of a frame.</summary>

@@ -22,6 +22,10 @@ public static class VungleAndroidManager {
 
 	public static event System.Action onAdEndEvent;
 
+	static VungleAndroidManager() {
+		EngineHost.Resetting += () => onAdEndEvent = null;
+	}
+
 	internal static void AdEnded() {
 		if (onAdEndEvent != null) {
 			onAdEndEvent();
