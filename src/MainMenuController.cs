@@ -69,6 +69,7 @@ public class MainMenuController : MonoBehaviour {
 	private bool exitPressed;
 
 	private bool endlessPopupOnScreen;
+	private GameObject endlessLockedPopup;
 
 	void Awake() {
 
@@ -257,8 +258,8 @@ public class MainMenuController : MonoBehaviour {
 				
 				faderController.SetActive();
 				
-				GameObject popup = Instantiate(endlessLockedPrefab) as GameObject;
-				popup.transform.parent = anchorMiddleCenter;
+				endlessLockedPopup = Instantiate(endlessLockedPrefab) as GameObject;
+				endlessLockedPopup.transform.parent = anchorMiddleCenter;
 				
 			}
 			
@@ -284,6 +285,9 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void EndlessLockedPopupShown() {
 		
+		// No popup script exists to remove it, so it goes here.
+		Destroy(endlessLockedPopup);
+
 		SetScreen(MenuScreen.MAIN_MENU);
 		
 		endlessPopupOnScreen = false;
@@ -295,6 +299,9 @@ public class MainMenuController : MonoBehaviour {
 	}
 	
 	public void ExitPopupDismissed() {
+
+		// No popup script exists to remove it, so it goes here.
+		Destroy(exitPopup);
 
 		SetScreen(MenuScreen.MAIN_MENU);
 
