@@ -67,8 +67,7 @@ public class LevelController : MonoBehaviour {
 	public void DoClick() {
 		Debug.Log ("[DoClick] EpisodeController.BUTTONS_BLOCKED -> " + EpisodeController.BUTTONS_BLOCKED);
 
-		// A locked level has nothing to punch and nothing would unblock the screen, so it is ignored.
-		if (EpisodeController.BUTTONS_BLOCKED || levelState == LevelState.LOCKED) {
+		if (EpisodeController.BUTTONS_BLOCKED) {
 			return;
 		}
 

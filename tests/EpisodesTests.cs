@@ -78,14 +78,14 @@ public class EpisodesTests {
 		Enter();
 		GameState.GAMEPLAY = GameState.Gameplay.ENDLESS;
 
-		Click("ep_1_level_3");
+		Click("ep_1_level_3/unlocked");
 		Program.Frames(0.7f);
 
 		Assert.Equal(3, GameParams.SELECTED_LEVEL);
 		Assert.True(Shown(1, 3, "selected") && Shown(1, 5, "unlocked") && !Shown(1, 5, "selected"));
 		Assert.False(TestGame.Logged("[LoadLevel] levelName -> gameplay"));
 
-		Click("ep_1_level_3");
+		Click("ep_1_level_3/selected");
 		Program.Frames(0.7f);
 
 		Assert.True(TestGame.Logged("[LoadLevel] levelName -> gameplay"));
@@ -94,16 +94,14 @@ public class EpisodesTests {
 	}
 
 	[Fact]
-	public void ALockedLevelAndATapDuringAPunchAreIgnoredAndTheScreenKeepsWorking() {
+	public void ALockedLevelHasNothingToTapAndATapDuringAPunchIsIgnored() {
 		Save(5);
 		Enter();
 
-		Click("ep_1_level_6");
-		Assert.False(EpisodeController.BUTTONS_BLOCKED);
-		Assert.False(TestGame.Logged("Exception"));
+		Assert.False(Program.Click("ep_1_level_6/unlocked") || Program.Click("ep_1_level_6/selected"));
 
-		Click("ep_1_level_2");
-		Click("ep_1_level_4");
+		Click("ep_1_level_2/unlocked");
+		Click("ep_1_level_4/unlocked");
 		Program.Frames(0.7f);
 
 		Assert.Equal(2, GameParams.SELECTED_LEVEL);
@@ -148,7 +146,7 @@ public class EpisodesTests {
 		Assert.NotNull(GameObject.Find("fader"));
 		Assert.True(PersistManager.EpisodeUnlockedNotified(1));
 
-		Click("ep_2_level_1");
+		Click("ep_2_level_1/selected");
 		BackKey();
 		Program.Frames(0.7f);
 		Assert.Equal(0f, popup.transform.localPosition.x);
@@ -198,7 +196,7 @@ public class EpisodesTests {
 		Assert.NotNull(GameObject.Find("fader"));
 		Assert.Equal(SpawnParams.Z_FADER - 1f, meter.localPosition.z);
 
-		Click("ep_1_level_1");
+		Click("ep_1_level_1/selected");
 		BackKey();
 		Program.Frames(0.7f);
 		Assert.False(TestGame.Logged("[LoadLevel]"));

@@ -46,18 +46,19 @@ public static partial class Scenes {
 	}
 
 	/// <summary>
-	/// "ep_E_level_L": a button sent to its own LevelController (level (E-1)*10+L) with the three
-	/// backgrounds, the number and the stars; two columns of five, from the top.
+	/// "ep_E_level_L": a LevelController (level (E-1)*10+L) with the three backgrounds, the number and
+	/// the stars; two columns of five, from the top. The unlocked and selected backgrounds are the
+	/// buttons, sending DoClick to the level, so a locked level has nothing to tap.
 	/// </summary>
 	private static void LevelButton(GameObject episode, int episodeNum, int levelNum) {
-		GameObject button = Button("ep_" + episodeNum + "_level_" + levelNum, episode, null, "DoClick",
+		GameObject level = Obj("ep_" + episodeNum + "_level_" + levelNum, episode,
 			150f + 180f * ((levelNum - 1) % 2), 640f - 120f * ((levelNum - 1) / 2));
-		Add<LevelController>(button).rawLevelNum = (episodeNum - 1) * 10 + levelNum;
-		Obj("locked", button);
-		Obj("unlocked", button);
-		Add<Pulser>(Obj("selected", button));
-		Text("num", Obj("level_num", button));
-		GameObject stars = Obj("stars", button, 0f, -40f);
+		Add<LevelController>(level).rawLevelNum = (episodeNum - 1) * 10 + levelNum;
+		Obj("locked", level);
+		Button("unlocked", level, level, "DoClick");
+		Add<Pulser>(Button("selected", level, level, "DoClick"));
+		Text("num", Obj("level_num", level));
+		GameObject stars = Obj("stars", level, 0f, -40f);
 		for (int star = 1; star <= 3; star++) {
 			Obj("star" + star + "_value", stars, 20f * star - 40f, 0f);
 		}
