@@ -7,5 +7,6 @@ public static partial class Scenes {
 	public static void Register() {
 		EngineHost.Scene("splash", Splash);
 		EngineHost.Scene("main_menu", MainMenu);
+		EngineHost.Scene("episodes", Episodes);
 	}
 }
