@@ -71,6 +71,9 @@ public class MainMenuController : MonoBehaviour {
 	private bool endlessPopupOnScreen;
 	private GameObject endlessLockedPopup;
 
+	// The screen the coins popup covers (menu, garage or trophies); CoinsPopupDismissed goes back to it.
+	private MenuScreen screenBehindCoinsPopup;
+
 	void Awake() {
 
 		purchaseManager = GameObject.Find(GameParams.PURCHASE_MANAGER_NAME).GetComponent<UnibillPurchaseManager>();
@@ -405,6 +408,7 @@ public class MainMenuController : MonoBehaviour {
 
 		faderController.SetActive();
 
+		screenBehindCoinsPopup = SCREEN;
 		SetScreen(MenuScreen.MORE_COINS_POPUP);
 
 	}
@@ -442,7 +446,7 @@ public class MainMenuController : MonoBehaviour {
 
 		faderController.SetInactive();
 
-		SetScreen(MenuScreen.MAIN_MENU);
+		SetScreen(screenBehindCoinsPopup);
 
 	} 
 
