@@ -71,9 +71,6 @@ public class MainMenuController : MonoBehaviour {
 	private bool endlessPopupOnScreen;
 	private GameObject endlessLockedPopup;
 
-	// The screen the coins popup covers (menu, garage or trophies); CoinsPopupDismissed goes back to it.
-	private MenuScreen screenBehindCoinsPopup;
-
 	void Awake() {
 
 		purchaseManager = GameObject.Find(GameParams.PURCHASE_MANAGER_NAME).GetComponent<UnibillPurchaseManager>();
@@ -408,7 +405,6 @@ public class MainMenuController : MonoBehaviour {
 
 		faderController.SetActive();
 
-		screenBehindCoinsPopup = SCREEN;
 		SetScreen(MenuScreen.MORE_COINS_POPUP);
 
 	}
@@ -446,7 +442,7 @@ public class MainMenuController : MonoBehaviour {
 
 		faderController.SetInactive();
 
-		SetScreen(screenBehindCoinsPopup);
+		SetScreen(MenuScreen.MAIN_MENU);
 
 	} 
 

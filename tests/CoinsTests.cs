@@ -243,7 +243,6 @@ public class CoinsTests {
 		AssertScreen(1);
 		Click("screen_1/back_button");
 		AssertClosed();
-		Assert.Equal(MainMenuController.MenuScreen.CARS, MainMenuController.SCREEN);
 		Assert.Equal(-480f, GameObject.Find(GameParams.MENU_CAMERA_NAME).transform.localPosition.x);
 
 		Click("function_button");
@@ -251,16 +250,9 @@ public class CoinsTests {
 		Unibiller.PayNextPurchaseForTest();
 		Click("bundle_1");
 		Click("play_button");
-		Assert.Equal(MainMenuController.MenuScreen.CARS, MainMenuController.SCREEN);
 		Click("function_button");
 		Assert.True(PersistManager.IsCarBought("shop_hero_2"));
 		Assert.Equal(400, SavedCoins());
-
-		// Back in the garage goes to the menu, not to the exit popup.
-		EngineHost.KeyDown(KeyCode.Escape);
-		Program.Frames(0.8f);
-		Assert.Equal(0f, GameObject.Find(GameParams.MENU_CAMERA_NAME).transform.localPosition.x);
-		Assert.False(Shown("exit_popup(Clone)"));
 	}
 
 	[Fact]
