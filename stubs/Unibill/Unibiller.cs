@@ -30,9 +30,9 @@ public static class Unibiller {
 	public static event System.Action<PurchasableItem> onPurchaseCancelled;
 	public static event System.Action<PurchasableItem> onPurchaseComplete;
 	// Never raised: the stand-in has no store that could fail.
-#pragma warning disable 67
+#pragma warning disable 67, 414
 	public static event System.Action<PurchasableItem> onPurchaseFailed;
-#pragma warning restore 67
+#pragma warning restore 67, 414
 
 	private static readonly Dictionary<string, int> purchaseCounts = new Dictionary<string, int>();
 	private static bool payNext;
