@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The race, run from the splash as the player reaches it: the statics that the garage and the
+/// episodes set are set here, then "gameplay" is loaded and driven through its buttons and touches.
+/// Cars and items put in the hero's way come from the game's own spawn calls.
+/// </summary>
+public class GameplayTests {
+
+	/// <summary>
+	/// Boots the splash, then does what the garage (selected car, HERO_CAR_INFOS) and the episodes
+	/// (mode and level) would have done, with the tutorials saved as done, and loads the race.
+	/// </summary>
+	private static void LoadLevel(int levelNum, int car = 0) {
+		TestGame.Reset();
+		EngineHost.LoadScene("splash");
+		Program.Frames(1.1f);
+		PlayerFlowManager.FirstPlayDone();
+		for (int tutorial = 1; tutorial <= 4; tutorial++) {
+			PlayerFlowManager.FlowTutorialDone(tutorial);
+		}
+		PlayerFlowManager.ArmorTutorialDone();
+		PersistManager.SelectCar(car);
+		FillCarInfosAsTheGarageDoes();
+		GameState.GAMEPLAY = GameState.Gameplay.LEVELS;
+		GameParams.SELECTED_LEVEL = levelNum;
+		GameState.CURRENT_LEVEL_NUM = levelNum - 1;
+		UnityEngine.Random.InitState(levelNum);
+		EngineHost.LoadScene("gameplay");
+	}
+
+	/// <summary>
+	/// HERO_CAR_INFOS is filled only by the garage's private InitCarItems (from its Start); this runs
+	/// that method on a garage component that never wakes, with the "cars" group it looks up.
+	/// </summary>
+	private static void FillCarInfosAsTheGarageDoes() {
+		new GameObject(GameParams.CAR_GROUP_OBJECT_NAME);
+		GameObject shop = new GameObject("shop");
+		shop.SetActive(false);
+		CarsGarageController garage = shop.AddComponent<CarsGarageController>();
+		typeof(CarsGarageController).GetMethod("InitCarItems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(garage, null);
+	}
+
+	/// <summary>Clicks race once the start menu shows it; without traffic, nothing spawns by itself.</summary>
+	private static void Race(bool traffic = false) {
+		Program.Frames(4f);
+		Assert.True(Program.Click("race_button"));
+		Spawner.SpawnItems = traffic;
+	}
+
+	private static SpawnController Spawner {
+		get { return GameObject.Find(GameParams.GAME_CONTROLLER_NAME).GetComponent<SpawnController>(); }
+	}
+
+	private static Transform MainCamera {
+		get { return GameObject.Find(GameParams.MAIN_CAMERA_NAME).transform; }
+	}
+
+	/// <summary>A car on a lane (0-based), above the screen when slower than the hero, through SpawnController's own SpawnCar.</summary>
+	private static CarController SpawnCar(int lane, float speedY, CarType type) {
+		typeof(SpawnController).GetMethod("SpawnCar", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Spawner, new object[] { lane, speedY, false, type });
+		return Cars().First(car => car.LaneNum == lane && car.CarTypeValue == type);
+	}
+
+	private static void PutItem(GameObject prefab, int lane, float y) {
+		Vector3 pos = new Vector3(GameParams.LANE_ANCHOR_POINTS[lane], y, SpawnParams.Z_ITEM_VALUE);
+		PoolManager.Pools[SpawnParams.COLLECTIBLES_POOL_NAME].Spawn(prefab.transform, pos, Quaternion.identity, MainCamera);
+	}
+
+	private static IEnumerable<CarController> Cars() {
+		return EngineHost.ActiveObjects().Select(go => go.GetComponent<CarController>()).Where(car => car != null);
+	}
+
+	private static GameObject Shown(string pathEnd) {
+		return EngineHost.ActiveObjects().FirstOrDefault(go => Program.Path(go).EndsWith(pathEnd));
+	}
+
+	private static string TextOf(string pathEnd) {
+		GameObject go = Shown(pathEnd);
+		return go == null ? null : go.GetComponent<tk2dTextMesh>().text;
+	}
+
+	private static bool Until(Func<bool> done, float seconds) {
+		for (int i = 0; i < seconds / EngineHost.FRAME && !done(); i++) {
+			EngineHost.Frame();
+		}
+		return done();
+	}
+
+	/// <summary>A touch at x for one frame, as the start program's "tap".</summary>
+	private static void Tap(float x) {
+		EngineHost.Press(x, 400f);
+		EngineHost.Frame();
+		EngineHost.Release();
+		EngineHost.Frame();
+	}
+
+	private static int HeroLaneIndex {
+		get { return GameState.HERO_LANE_POS - 1; }
+	}
+
+	[Fact]
+	public void TheStartMenuShowsTheLevelAndItsRaceButtonCountsDownWhileTheSelectedCarSpeedsUp() {
+		LoadLevel(4, car: 2);
+		Program.Frames(1f);
+
+		Assert.Equal(GameState.State.GAME_STATE_LEVEL_INFO, GameState.CURRENT_STATE);
+		Assert.Equal("4", TextOf("start_level_menu(Clone)/level_num_value"));
+		Assert.Null(Shown("race_button"));
+		Program.Frames(3f);
+		Assert.Equal("1200 M", TextOf("level_info/distance/part_3"));
+		Assert.Equal("40", TextOf("level_reward/reward_value"));
+
+		Assert.True(Program.Click("race_button"));
+
+		Assert.Null(Shown("start_level_menu(Clone)"));
+		Assert.NotNull(Shown("before_start_shop(Clone)"));
+		Assert.Equal("5", TextOf("race_counter/count_value"));
+		Assert.Equal(GameState.State.GAME_STATE_PREPARE, GameState.CURRENT_STATE);
+		Assert.NotNull(Shown("main_camera/hero_3(Clone)"));
+		Assert.Equal(6, Enumerable.Range(1, 10).Count(i => Shown("armor/armor" + i) != null));
+		Assert.InRange(GameState.HERO_SPEED_Y, 1f, 10f);
+
+		Program.Frames(2.1f);
+		Assert.Equal(GameState.State.GAME_STATE_PLAY, GameState.CURRENT_STATE);
+		Assert.True(GameState.HERO_SPEED_Y >= GameState.STARTING_HERO_SPEED_Y);
+		Assert.Equal("3", TextOf("race_counter/count_value"));
+
+		Program.Frames(3f);
+		Assert.Null(Shown("race_counter"));
+		Assert.Null(Shown("before_start_shop(Clone)"));
+		Assert.NotNull(Shown("pause_button"));
+		Assert.True(GameState.CURRENT_DISTANCE > 100);
+		Assert.InRange(int.Parse(TextOf("gp_dist_meter/value")), GameState.CURRENT_DISTANCE - 5, GameState.CURRENT_DISTANCE);
+	}
+
+	[Fact]
+	public void ATouchBesideTheCarMovesItOneLaneAHeldTouchGoesOnAndTheEdgeLaneStopsIt() {
+		LoadLevel(10);
+		Race();
+		Program.Frames(5.2f);
+		Assert.Equal(GameController.GameScreen.GAME, GameController.SCREEN);
+		Assert.Equal(5, GameState.HERO_LANE_POS);
+
+		Tap(300f);
+		Program.Frames(2f);
+		Assert.Equal(6, GameState.HERO_LANE_POS);
+		Assert.Equal(GameParams.LANE_ANCHOR_POINTS[5], GameState.HERO_X_POS, 1);
+
+		Tap(GameState.HERO_X_POS + 5f);
+		Program.Frames(2f);
+		Assert.Equal(6, GameState.HERO_LANE_POS);
+
+		EngineHost.Press(470f, 400f);
+		Program.Frames(3f);
+		Assert.Equal(9, GameState.HERO_LANE_POS);
+		Program.Frames(1f);
+		EngineHost.Release();
+		Program.Frames(2f);
+		Assert.Equal(9, GameState.HERO_LANE_POS);
+		Assert.Equal(GameParams.LANE_ANCHOR_POINTS[8], GameState.HERO_X_POS, 1);
+
+		Tap(10f);
+		Program.Frames(2f);
+		Assert.Equal(8, GameState.HERO_LANE_POS);
+	}
+
+	[Fact]
+	public void CoinsDiamondsAndAMagnetInTheHerosLaneAreCountedAndABankCarIsRobbed() {
+		LoadLevel(7);
+		Race();
+		Program.Frames(5.2f);
+		int lane = HeroLaneIndex;
+		Vector3 laneTop = new Vector3(GameParams.LANE_ANCHOR_POINTS[lane], 700f, SpawnParams.Z_ITEM_VALUE);
+		Vector3 twoLanesRight = new Vector3(GameParams.LANE_ANCHOR_POINTS[lane + 2], 700f, SpawnParams.Z_ITEM_VALUE);
+
+		Spawner.SpawnSingleCoin(laneTop, MainCamera, false, 0);
+		Transform coin = Shown("main_camera/coin(Clone)").transform;
+		Program.Frames(0.1f);
+		Assert.True(coin.position.y < 700f);
+		Assert.True(Until(() => GameState.COINS_COLLECTED == 1, 2f));
+		Assert.False(coin.gameObject.activeSelf);
+		PutItem(Spawner.diamondPrefab, lane, 700f);
+		Assert.True(Until(() => GameState.DIAMONDS_COLLECTED == 1, 2f));
+		Program.Frames(0.3f);
+		Assert.Equal("1", TextOf("gp_coin_meter/value"));
+		Assert.Equal("1", TextOf("gp_diamond_meter/value"));
+
+		PutItem(Spawner.magnetPrefab, lane, 700f);
+		Assert.True(Until(() => GameState.MAGNET_ACTIVE, 2f));
+		Assert.NotNull(Shown("magnet_icon"));
+		Spawner.SpawnSingleCoin(twoLanesRight, MainCamera, false, 0);
+		Assert.True(Until(() => GameState.COINS_COLLECTED == 2, 2f));
+		Assert.True(Until(() => !GameState.MAGNET_ACTIVE, 6f));
+		Spawner.SpawnSingleCoin(twoLanesRight, MainCamera, false, 0);
+		Program.Frames(2f);
+		Assert.Equal(2, GameState.COINS_COLLECTED);
+
+		SpawnCar(lane, 200f, CarType.BANK_CAR);
+		Assert.True(Until(() => GameState.BANK_CAR_ROBBED == 1, 8f));
+		Assert.Equal(1 + 2 + 20, GameState.COINS_COLLECTED + GameState.DIAMONDS_COLLECTED);
+		Assert.Equal(2, GameState.CURRENT_ARMOR);
+		Assert.Equal(HeroState.HERO_RACING, HeroController.HERO_STATE);
+		Program.Frames(0.3f);
+		Assert.Equal("1 / 4", TextOf("gp_bankcar_meter/value"));
+		Assert.Equal("" + GameState.COINS_COLLECTED, TextOf("gp_coin_meter/value"));
+		Assert.NotNull(Shown("fly_away_text(Clone)"));
+	}
+
+	[Fact]
+	public void TheRocketButtonKillsTheNearestMafiaCarMissesWithoutOneAndOnlyClicksWhileRecharging() {
+		LoadLevel(9);
+		Race();
+		Program.Frames(5.2f);
+
+		Assert.True(Program.Click("rocket_button"));
+		Assert.True(Program.Click("rocket_button"));
+		Assert.Single(TestGame.Log, line => line.StartsWith("ENEMY CAR IS NULL ON LANE"));
+		Assert.NotNull(Shown("anchor_middle_center/missed(Clone)"));
+
+		Program.Frames(4f);
+		CarController mafia = SpawnCar(HeroLaneIndex + 1, 250f, CarType.MAFIA_CAR);
+		Assert.True(Until(() => mafia.visible, 3f));
+		int coins = GameState.COINS_COLLECTED;
+		Assert.True(Program.Click("rocket_button"));
+		Assert.True(Shown("mafia_car(Clone)/locked") != null);
+		Assert.True(Until(() => GameState.MAFIA_CAR_KILLED == 1, 3f));
+		Assert.InRange(GameState.COINS_COLLECTED - coins, 5, 14);
+		Assert.True(Until(() => !mafia.gameObject.activeSelf, 2f));
+		Program.Frames(0.3f);
+		Assert.Equal("1 / 5", TextOf("gp_mafiacar_meter/value"));
+		Assert.Single(TestGame.Log, line => line.StartsWith("ENEMY CAR IS NULL ON LANE"));
+	}
+
+	/// <summary>
+	/// Swerves out of the lane of a car coming down it, so that only the hero's outer box brushes the
+	/// car's side (the tap comes when the car is 35 units of sideways travel away).
+	/// </summary>
+	private static void SideHit() {
+		CarController car = SpawnCar(HeroLaneIndex, GameState.HERO_SPEED_Y - 140f, CarType.NORMAL_CAR);
+		float heroY = GameState.HERO_Y_POS;
+		Until(() => car.transform.position.y - heroY < 80f + 35f * (GameState.HERO_SPEED_Y - car.SpeedY) / 140f, 8f);
+		Tap(470f);
+		Program.Frames(1.5f);
+	}
+
+	[Fact]
+	public void ASideHitCostsOneArmorPipAndAHitAtNoArmorExplodesTheCarAndFailsTheRun() {
+		LoadLevel(4);
+		Race();
+		Program.Frames(5.2f);
+		Assert.Equal(2, GameState.CURRENT_ARMOR);
+
+		SideHit();
+		Assert.Equal(1, GameState.CURRENT_ARMOR);
+		Assert.Equal(HeroState.HERO_RACING, HeroController.HERO_STATE);
+		Assert.False(Shown("armor2/armor_value").GetComponent<tk2dSprite>().renderer.enabled);
+		Assert.True(Shown("armor1/armor_value").GetComponent<tk2dSprite>().renderer.enabled);
+
+		SideHit();
+		Assert.Equal(0, GameState.CURRENT_ARMOR);
+		Assert.Equal(GameState.State.GAME_STATE_OVER, GameState.CURRENT_STATE);
+		Assert.True(TestGame.Logged("HeroDestroyed -> After explosion request"));
+		Assert.True(Until(() => HeroController.HERO_STATE == HeroState.HERO_DESTROYED, 3f));
+		Assert.Equal(GameState.GameResult.FAIL_DESTROY, GameState.GAME_RESULT);
+		Assert.NotNull(Shown("revive(Clone)"));
+	}
+
+	[Fact]
+	public void MeetingTheGoalRollsTheFinishLineDownAndTheCompletedScreenPaysRatesSavesAndGoesOn() {
+		LoadLevel(6);
+		Race();
+		Program.Frames(5.2f);
+		int lane = HeroLaneIndex;
+		for (int i = 0; i < 5; i++) {
+			PutItem(Spawner.diamondPrefab, lane, 700f + 60f * i);
+		}
+		Spawner.SpawnSingleCoin(new Vector3(GameParams.LANE_ANCHOR_POINTS[lane], 1100f, SpawnParams.Z_ITEM_VALUE), MainCamera, false, 0);
+		Spawner.SpawnSingleCoin(new Vector3(GameParams.LANE_ANCHOR_POINTS[lane], 1150f, SpawnParams.Z_ITEM_VALUE), MainCamera, false, 0);
+
+		Assert.True(Until(() => GameState.DIAMONDS_COLLECTED == 5, 3f));
+		Program.Frames(0.02f);
+		Assert.Equal(GameState.State.GAME_STATE_LEVEL_COMPLETE, GameState.CURRENT_STATE);
+		GameObject finishLine = Shown("main_camera/finish_line");
+		Assert.NotNull(finishLine);
+		float finishY = finishLine.transform.position.y;
+		Program.Frames(0.1f);
+		Assert.True(finishLine.transform.position.y < finishY);
+		Assert.True(Until(() => GameState.GAME_RESULT == GameState.GameResult.SUCCESS, 3f));
+		Assert.Equal(2, GameState.COINS_COLLECTED);
+
+		// 2 coins, 5 diamonds at 3 coins each and the first-time reward of 60.
+		int gained = 2 + 5 * 3 + 60;
+		Assert.Equal(400 + gained, PersistManager.GetGlobalTrashCurrency());
+		Assert.Equal(3, PersistManager.GetStarsForLevel(6));
+		Assert.Equal("6", TextOf("level_completed(Clone)/level_num_value"));
+		Program.Frames(1.5f);
+		Assert.Equal("2", TextOf("coins/coins_value"));
+		Assert.Equal("5", TextOf("diamonds/diamonds_value"));
+		Assert.Equal("60", TextOf("level_completed_reward/reward_value"));
+		Assert.True(Until(() => Shown("next_level_button") != null, 6f));
+		Assert.Equal("" + gained, TextOf("coins/coins_value"));
+		Assert.Equal(3, Enumerable.Range(1, 3).Count(i => Shown("star_" + i + "_value") != null));
+		Assert.Equal("" + (400 + gained), TextOf("currency_meter(Clone)/trash_currency_value"));
+
+		Assert.True(Program.Click("next_level_button"));
+		Assert.Equal(7, PersistManager.GetLastLevelUnlocked());
+		Assert.True(TestGame.Logged("[LoadLevel] levelName -> episodes"));
+	}
+}
