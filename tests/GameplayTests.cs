@@ -105,8 +105,9 @@ public class GameplayTests {
 		get { return GameState.HERO_LANE_POS - 1; }
 	}
 
+	/// <summary>The countdown is 5 s while the pre-race shop shows, 3 s on level 1, which has no shop.</summary>
 	[Fact]
-	public void TheStartMenuShowsTheLevelAndItsRaceButtonCountsDownWhileTheSelectedCarSpeedsUp() {
+	public void TheStartMenuShowsTheLevelAndRaceCountsDownWhileTheSelectedCarSpeedsUpFromPrepareToPlay() {
 		LoadLevel(4, car: 2);
 		Program.Frames(1f);
 
@@ -138,6 +139,15 @@ public class GameplayTests {
 		Assert.NotNull(Shown("pause_button"));
 		Assert.True(GameState.CURRENT_DISTANCE > 100);
 		Assert.InRange(int.Parse(TextOf("gp_dist_meter/value")), GameState.CURRENT_DISTANCE - 5, GameState.CURRENT_DISTANCE);
+
+		LoadLevel(1);
+		Race();
+		Assert.Null(Shown("before_start_shop(Clone)"));
+		Assert.Equal("3", TextOf("race_counter/count_value"));
+		Program.Frames(2.9f);
+		Assert.NotNull(Shown("race_counter"));
+		Program.Frames(0.2f);
+		Assert.Null(Shown("race_counter"));
 	}
 
 	[Fact]
@@ -312,5 +322,122 @@ public class GameplayTests {
 		Assert.True(Program.Click("next_level_button"));
 		Assert.Equal(7, PersistManager.GetLastLevelUnlocked());
 		Assert.True(TestGame.Logged("[LoadLevel] levelName -> episodes"));
+	}
+
+	/// <summary>
+	/// Each level type checks its own counter against its goal. The stars then rate a distance
+	/// level by its coins (CriteriumMaxCoins, half of it for 2) and the other types by the distance
+	/// driven (CriteriumMinDistance, twice it for 2).
+	/// </summary>
+	[Theory]
+	[InlineData(4, LevelType.DISTANCE, 1200, 10, 1190, 2)]
+	[InlineData(2, LevelType.COINS, 20, 0, 2000, 2)]
+	[InlineData(6, LevelType.DIAMONDS, 5, 0, 4500, 1)]
+	[InlineData(3, LevelType.MAFIA_CAR, 2, 0, 1900, 3)]
+	[InlineData(5, LevelType.BANK_CAR, 2, 40, 4100, 1)]
+	public void EachLevelTypeEndsWhenItsCounterReachesTheGoalAndIsRatedByItsOwnCriterion(int levelNum, LevelType type, int goal, int coins, int distance, int stars) {
+		LoadLevel(levelNum);
+		Race();
+		Program.Frames(5.2f);
+		GameState.COINS_COLLECTED = coins;
+		GameState.CURRENT_DISTANCE = distance;
+		SetCounter(type, goal - 1);
+		Program.Frames(0.1f);
+		Assert.Equal(GameState.State.GAME_STATE_PLAY, GameState.CURRENT_STATE);
+
+		SetCounter(type, goal);
+		Assert.True(Until(() => GameState.CURRENT_STATE == GameState.State.GAME_STATE_LEVEL_COMPLETE, 1f));
+		Assert.True(Until(() => GameState.GAME_RESULT == GameState.GameResult.SUCCESS, 3f));
+		Assert.Equal(stars, PersistManager.GetStarsForLevel(levelNum));
+	}
+
+	private static void SetCounter(LevelType type, int value) {
+		if (type == LevelType.COINS) {
+			GameState.COINS_COLLECTED = value;
+		} else if (type == LevelType.DIAMONDS) {
+			GameState.DIAMONDS_COLLECTED = value;
+		} else if (type == LevelType.MAFIA_CAR) {
+			GameState.MAFIA_CAR_KILLED = value;
+		} else if (type == LevelType.BANK_CAR) {
+			GameState.BANK_CAR_ROBBED = value;
+		}
+	}
+
+	[Fact]
+	public void AHeadOnHitExplodesTheCarWhateverArmorIsLeftAndTheCarHitExplodesToo() {
+		LoadLevel(4, car: 4);
+		Race();
+		Program.Frames(5.2f);
+		Assert.Equal(10, GameState.CURRENT_ARMOR);
+
+		CarController car = SpawnCar(HeroLaneIndex, 200f, CarType.NORMAL_CAR);
+		Assert.True(Until(() => HeroController.HERO_STATE != HeroState.HERO_RACING, 8f));
+		Assert.True(TestGame.Logged("[HERO_INNER_COLIDER] COLLISION CAR -> car"));
+		Assert.Equal(0, GameState.CURRENT_ARMOR);
+		Assert.True(car.Destroying);
+		Assert.True(Until(() => !car.gameObject.activeSelf, 2f));
+		Assert.True(Until(() => GameState.GAME_RESULT == GameState.GameResult.FAIL_DESTROY, 3f));
+	}
+
+	[Fact]
+	public void APoliceRadarBesideTheCarBustsItWithNoRevivalUnlessTheAntiRadarWasTaken() {
+		LoadLevel(10);
+		Race();
+		Assert.True(Program.Click("antiradar_powerup"));
+		Assert.True(GameState.ANTIRADAR_POWERUP_ACTIVE);
+		Program.Frames(5.2f);
+		CarController police = SpawnCar(HeroLaneIndex + 1, 200f, CarType.POLICE_CAR);
+		Assert.Null(Shown("police_car(Clone)/radar_field"));
+		Assert.True(Until(() => police.transform.position.y < GameState.HERO_Y_POS - 150f, 8f));
+		Assert.Equal(GameState.State.GAME_STATE_PLAY, GameState.CURRENT_STATE);
+
+		LoadLevel(10);
+		Race();
+		Program.Frames(5.2f);
+		SpawnCar(HeroLaneIndex + 1, 200f, CarType.POLICE_CAR);
+		Assert.NotNull(Shown("police_car(Clone)/radar_field"));
+		Assert.True(Until(() => GameState.CURRENT_STATE == GameState.State.GAME_STATE_BUSTED, 8f));
+		Assert.Equal(HeroState.HERO_RACING, HeroController.HERO_STATE);
+		Program.Frames(1.6f);
+		Assert.Equal(GameState.GameResult.FAIL_BUSTED, GameState.GAME_RESULT);
+		Assert.Null(Shown("revive(Clone)"));
+		Assert.NotNull(Shown("level_failed(Clone)/busted"));
+		Assert.Null(Shown("level_failed(Clone)/wrecked"));
+	}
+
+	/// <summary>
+	/// SpawnParams lets each level type spawn the special cars and items its goal needs (mafia cars,
+	/// bank cars, diamonds), police from level index 7; coins, coin lanes and magnets everywhere.
+	/// </summary>
+	[Theory]
+	[InlineData(3, true, false, false, false)]
+	[InlineData(5, false, true, false, false)]
+	[InlineData(4, false, false, false, false)]
+	[InlineData(10, false, false, true, true)]
+	public void TrafficBringsTheSpecialCarsAndDiamondsOfTheLevelType(int levelNum, bool mafia, bool bank, bool police, bool diamonds) {
+		LoadLevel(levelNum);
+		Race(traffic: true);
+		GameState.HERO_IMMORTAL = true;
+		HashSet<string> seen = new HashSet<string>();
+		for (int i = 0; i < 44; i++) {
+			Program.Frames(0.5f);
+			foreach (GameObject go in EngineHost.ActiveObjects()) {
+				CarController car = go.GetComponent<CarController>();
+				CoinController coin = go.GetComponent<CoinController>();
+				if (car != null) {
+					seen.Add(car.CarTypeValue.ToString());
+				} else if (coin != null) {
+					seen.Add(coin.OnLane ? "coin lane" : "coin");
+				} else if (go.GetComponent<DiamondController>() != null || go.GetComponent<MagnetController>() != null) {
+					seen.Add(go.tag);
+				}
+			}
+		}
+		Assert.Equal(GameState.State.GAME_STATE_PLAY, GameState.CURRENT_STATE);
+		Assert.Subset(seen, new HashSet<string> { "NORMAL_CAR", "coin", "coin lane", "magnet" });
+		Assert.Equal(mafia, seen.Contains("MAFIA_CAR"));
+		Assert.Equal(bank, seen.Contains("BANK_CAR"));
+		Assert.Equal(police, seen.Contains("POLICE_CAR"));
+		Assert.Equal(diamonds, seen.Contains("diamond"));
 	}
 }

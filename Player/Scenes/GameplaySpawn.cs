@@ -38,7 +38,9 @@ public static partial class Scenes {
 		spawn.hero4Prefab = heroes[3];
 		spawn.hero5Prefab = heroes[4];
 
-		spawn.normalCarPrefabs = new GameObject[3];
+		// SpawnController draws Random.Range(0, Length - 1), so a last entry is never picked: with two,
+		// the first runs on lanes 0 to 2 and the second, rerolled from the first, on the others.
+		spawn.normalCarPrefabs = new GameObject[2];
 		for (int i = 0; i < spawn.normalCarPrefabs.Length; i++) {
 			spawn.normalCarPrefabs[i] = Prefab(Car("car_" + (i + 1)));
 		}
@@ -65,7 +67,7 @@ public static partial class Scenes {
 		GameObject coin = Item<CoinController>("coin", "coin");
 		Add<tk2dSpriteAnimator>(coin);
 		spawn.coinPrefab = Prefab(coin);
-		GameObject coinLane = Sprite("coin_lane", null, ITEM_SIZE, ITEM_SIZE);
+		GameObject coinLane = Obj("coin_lane", null);
 		Add<CoinLaneController>(coinLane).coinPrefab = spawn.coinPrefab;
 		spawn.coinLanePrefab = Prefab(coinLane);
 		spawn.magnetPrefab = Prefab(Item<MagnetController>("magnet", "magnet"));
