@@ -3,8 +3,8 @@ using static Placeholders;
 
 public static partial class Scenes {
 
-	private const float W = 480f;
-	private const float H = 800f;
+	private const float GAMEPLAY_WIDTH = 480f;
+	private const float GAMEPLAY_HEIGHT = 800f;
 
 	private static readonly string[] POWERUP_ICONS = { "goggle_icon", "magnet_powerup_icon", "anti_radar_icon", "magnet_icon" };
 
@@ -18,22 +18,23 @@ public static partial class Scenes {
 	private static void Gameplay() {
 		GameObject routeCamera = Obj(GameParams.ROUTE_CAMERA_NAME, null);
 		for (int i = 1; i <= 3; i++) {
-			Add<RouteCameraController>(Sprite("episode_" + i, routeCamera, W, 2f * 720f));
+			Add<RouteCameraController>(Sprite("episode_" + i, routeCamera, GAMEPLAY_WIDTH, 2f * 720f));
 		}
-		Add<WavesCameraController>(Sprite("waves", routeCamera, W, 2f * 900f));
+		Add<WavesCameraController>(Sprite("waves", routeCamera, GAMEPLAY_WIDTH, 2f * 900f));
 
 		GameObject camera = Obj(GameParams.MAIN_CAMERA_NAME, null);
 		tk2dCamera tk2d = Add<tk2dCamera>(camera);
-		tk2d.TargetResolution = new Vector2(W, H);
-		tk2d.NativeResolution = new Vector2(W, H);
+		tk2d.TargetResolution = new Vector2(GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT);
+		tk2d.NativeResolution = new Vector2(GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT);
 		Add<Camera>(camera);
-		GameObject middleCenter = Obj("anchor_middle_center", camera, W / 2f, H / 2f);
-		GameObject upperRight = Obj("anchor_upper_right", camera, W, H);
-		GameObject middleRight = Obj("anchor_middle_right", camera, W, H / 2f);
-		GameObject upperLeft = Obj("anchor_upper_left", camera, 0f, H);
+		GameObject middleCenter = Obj("anchor_middle_center", camera, GAMEPLAY_WIDTH / 2f, GAMEPLAY_HEIGHT / 2f);
+		GameObject upperRight = Obj("anchor_upper_right", camera, GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT);
+		GameObject middleRight = Obj("anchor_middle_right", camera, GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT / 2f);
+		GameObject upperLeft = Obj("anchor_upper_left", camera, 0f, GAMEPLAY_HEIGHT);
 
 		Meter<CoinMeterController>("gp_coin_meter", upperLeft, -30f, true);
 		Meter<DiamondMeterController>("gp_diamond_meter", upperLeft, -70f, true);
+		// A level keeps one of the last three (endless keeps the distance meter), so they share a place.
 		Meter<DistanceMeterController>("gp_dist_meter", upperLeft, -110f, true);
 		Meter<MafiaCarMeterController>("gp_mafiacar_meter", upperLeft, -110f, false);
 		Meter<BankCarMeterController>("gp_bankcar_meter", upperLeft, -110f, false);
@@ -53,11 +54,11 @@ public static partial class Scenes {
 		Text("speed_value", speedometer, "0");
 		Add<tk2dClippedSprite>(Obj("speedometer_bar", speedometer, -50f, -20f)).size = new Vector2(100f, 10f);
 
-		Add<FaderController>(Sprite("fader", middleCenter, W, H));
+		Add<FaderController>(Sprite("fader", middleCenter, GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT));
 		GameObject counter = Obj("race_counter", middleCenter, 0f, 100f);
 		Add<StartCounterController>(counter);
 		Text("count_value", counter, "5");
-		Add<FinishLineController>(Sprite("finish_line", camera, W, 20f));
+		Add<FinishLineController>(Sprite("finish_line", camera, GAMEPLAY_WIDTH, 20f));
 
 		GameObject pauseButton = Button("pause_button", upperRight, null, "PauseGame", -30f, -30f);
 		GameObject rocketButton = Button("rocket_button", middleRight, null, "Fire", -50f, -250f);
@@ -97,7 +98,8 @@ public static partial class Scenes {
 		return box;
 	}
 
-	private static GameObject Popup<T>(string name, string tag = "Untagged") where T : Component {
+	/// <summary>A popup root with its controller, tagged where UnibillPurchaseManager looks it up.</summary>
+	private static GameObject Panel<T>(string name, string tag = "Untagged") where T : Component {
 		GameObject popup = Obj(name, null);
 		popup.tag = tag;
 		Add<T>(popup);
@@ -123,12 +125,12 @@ public static partial class Scenes {
 		game.levelFailedPrefab = Prefab(LevelFailed<LevelFailedController>("level_failed", currencyMeter, fanfareCoin));
 		game.endlessFailedPrefab = Prefab(LevelFailed<EndlessFailedController>("endless_failed", currencyMeter, fanfareCoin));
 
-		GameObject pause = Popup<PauseMenuController>("pause_menu");
+		GameObject pause = Panel<PauseMenuController>("pause_menu");
 		Button("resume_button", pause, pause, "Resume", 0f, 60f);
 		Button("menu_button", pause, pause, "GoToMenu", 0f, -60f);
 		game.gamePausedPrefab = Prefab(pause);
 
-		GameObject revive = Popup<ReviveController>("revive", "revive_popup");
+		GameObject revive = Panel<ReviveController>("revive", "revive_popup");
 		revive.GetComponent<ReviveController>().currencyMeterPrefab = currencyMeter;
 		Add<tk2dClippedSprite>(Obj("revive_value", revive, 0f, 60f)).size = new Vector2(300f, 20f);
 		GameObject revivePrice = Button("revive_button", revive, revive, "Revive");
@@ -137,7 +139,7 @@ public static partial class Scenes {
 		Button("get_coins_button", revive, revive, "GetCoins", 0f, -160f);
 		game.revivePrefab = Prefab(revive);
 
-		GameObject trophy = Popup<TrophyAchievedController>("trophy_achieved");
+		GameObject trophy = Panel<TrophyAchievedController>("trophy_achieved");
 		trophy.GetComponent<TrophyAchievedController>().coinPrefab = fanfareCoin;
 		foreach (string cup in new string[] { "bronze", "silver", "gold" }) {
 			Sprite(cup, trophy, 100f, 100f, 0f, 80f);
@@ -147,31 +149,31 @@ public static partial class Scenes {
 		Text("trophy_reward", trophy, "", 0f, -100f);
 		game.trophyAchievedPrefab = Prefab(trophy);
 
-		GameObject rateUs = Popup<RateUsController>("rate_us");
+		GameObject rateUs = Panel<RateUsController>("rate_us");
 		Button("rate_button", rateUs, rateUs, "Rate", 0f, -40f);
 		Button("later_button", rateUs, rateUs, "Later", 0f, -120f);
 		game.rateUsPrefab = Prefab(rateUs);
 
-		GameObject likeUs = Popup<LikeUsController>("like_us");
+		GameObject likeUs = Panel<LikeUsController>("like_us");
 		Text("likeus_reward_value", likeUs, "", 0f, 40f);
 		Button("like_button", likeUs, likeUs, "Like", 0f, -40f);
 		Button("later_button", likeUs, likeUs, "Later", 0f, -120f);
 		game.likeUsPrefab = Prefab(likeUs);
 
-		GameObject carOffer = Popup<CarOfferController>("car_offer");
+		GameObject carOffer = Panel<CarOfferController>("car_offer");
 		Button("show_button", carOffer, carOffer, "Show", 0f, -120f);
 		game.carOfferPrefab = Prefab(carOffer);
 
-		game.endlessUnlockedPrefab = Prefab(Popup<EndlessUnlockedController>("endless_unlocked"));
+		game.endlessUnlockedPrefab = Prefab(Panel<EndlessUnlockedController>("endless_unlocked"));
 
-		GameObject powerupsTutorial = Popup<PowerupsTutorialController>("powerups_tutorial");
+		GameObject powerupsTutorial = Panel<PowerupsTutorialController>("powerups_tutorial");
 		foreach (string part in new string[] { "goggles", "magnet", "antiradar" }) {
 			Sprite(part, powerupsTutorial, 300f, 60f);
 		}
 		game.powerupsTutorialPrefab = Prefab(powerupsTutorial);
 
-		game.tutorial0Prefab = Prefab(Popup<GameTutorialController>("tutorial_0"));
-		GameObject bankTutorial = Popup<BankCarTutorialController>("tutorial_bank");
+		game.tutorial0Prefab = Prefab(Panel<GameTutorialController>("tutorial_0"));
+		GameObject bankTutorial = Panel<BankCarTutorialController>("tutorial_bank");
 		Button("ok_button", bankTutorial, bankTutorial, "Continue", 0f, -150f);
 		game.tutorialBankPrefab = Prefab(bankTutorial);
 		game.tutorialArmorPrefab = Prefab(Sprite("tutorial_armor", null, 200f, 100f));
@@ -185,7 +187,7 @@ public static partial class Scenes {
 	/// diamonds, in part_2 for mafia and bank cars), first-time reward and race button.
 	/// </summary>
 	private static GameObject StartLevelMenu() {
-		GameObject menu = Popup<StartLevelController>("start_level_menu");
+		GameObject menu = Panel<StartLevelController>("start_level_menu");
 		Text("level_num_value", menu, "", 0f, 200f);
 		GameObject levelInfo = Obj("level_info", menu);
 		foreach (string goal in new string[] { "distance", "collect_coins", "collect_diamonds", "kill_mafia_car", "rob_bank_car" }) {
@@ -204,7 +206,7 @@ public static partial class Scenes {
 	/// the balance (its "+" opens the coins popup) and the exit button.
 	/// </summary>
 	private static GameObject BeforeStartStore() {
-		GameObject shop = Popup<BeforeStartShopController>("before_start_shop", "before_start_shop");
+		GameObject shop = Panel<BeforeStartShopController>("before_start_shop", "before_start_shop");
 		string[] items = { "goggle_powerup", "magnet_powerup", "antiradar_powerup" };
 		string[] buys = { "BuyGogglesPowerup", "BuyMagnetPowerup", "BuyAntiRadarPowerup" };
 		for (int i = 0; i < items.Length; i++) {
@@ -223,7 +225,7 @@ public static partial class Scenes {
 	}
 
 	private static GameObject LevelCompleted(GameObject currencyMeter, GameObject fanfareCoin) {
-		GameObject popup = Popup<LevelCompletedController>("level_completed", "level_completed");
+		GameObject popup = Panel<LevelCompletedController>("level_completed", "level_completed");
 		LevelCompletedController completed = popup.GetComponent<LevelCompletedController>();
 		completed.currencyMeterPrefab = currencyMeter;
 		completed.coinPrefab = fanfareCoin;
@@ -248,7 +250,7 @@ public static partial class Scenes {
 	/// badge.
 	/// </summary>
 	private static GameObject LevelFailed<T>(string name, GameObject currencyMeter, GameObject fanfareCoin) where T : Component {
-		GameObject popup = Popup<T>(name, name);
+		GameObject popup = Panel<T>(name, name);
 		if (popup.GetComponent<T>() is LevelFailedController levelFailed) {
 			levelFailed.currencyMeterPrefab = currencyMeter;
 			levelFailed.coinPrefab = fanfareCoin;

@@ -149,7 +149,7 @@ public static partial class Scenes {
 	}
 
 	/// <summary>
-	/// A sprite with its controller and nothing else (effects, particles, rockets).
+	/// A prefab sprite with its controller and nothing else (effects, particles, rockets).
 	/// </summary>
 	private static GameObject Effect<T>(string name) where T : Component {
 		GameObject effect = Sprite(name, null, ITEM_SIZE, ITEM_SIZE);
@@ -161,7 +161,7 @@ public static partial class Scenes {
 	/// A bridge over the road with one car going up and one going down, on a tilting pivot.
 	/// </summary>
 	private static GameObject Bridge(string name) {
-		GameObject bridge = Sprite(name, null, W, 120f);
+		GameObject bridge = Sprite(name, null, GAMEPLAY_WIDTH, 120f);
 		Add<BridgeController>(bridge);
 		GameObject pivot = Obj("pivot_point", bridge);
 		Add<BridgeCarController>(Sprite("bridge_car_1", pivot, 30f, 60f, -20f, 0f)).Up = true;
