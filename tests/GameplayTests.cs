@@ -28,6 +28,12 @@ public class GameplayTests {
 		PlayerFlowManager.ArmorTutorialDone();
 		PersistManager.SelectCar(car);
 		FillCarInfosAsTheGarageDoes();
+		// A former run in this process may have left these as only a tutorial or a failed level
+		// sets them; a new program starts with them so, and no scene load resets them.
+		GameState.TUTORIAL_ACTIVE = false;
+		GameState.INCREMENT_SPEED = true;
+		GameState.INCREMENT_DISTANCE = true;
+		StartLevelController.AFTER_LEVEL_FAILED = false;
 		GameState.GAMEPLAY = GameState.Gameplay.LEVELS;
 		GameParams.SELECTED_LEVEL = levelNum;
 		GameState.CURRENT_LEVEL_NUM = levelNum - 1;
