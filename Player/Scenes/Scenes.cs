@@ -8,5 +8,6 @@ public static partial class Scenes {
 		EngineHost.Scene("splash", Splash);
 		EngineHost.Scene("main_menu", MainMenu);
 		EngineHost.Scene("episodes", Episodes);
+		EngineHost.Scene("gameplay", Gameplay);
 	}
 }
