@@ -33,6 +33,7 @@ public static class RaceTest {
 		GameState.TUTORIAL_ACTIVE = false;
 		GameState.INCREMENT_SPEED = true;
 		GameState.INCREMENT_DISTANCE = true;
+		GameState.CURRENT_HERO_MAX_SPEED = 0f;
 		StartLevelController.AFTER_LEVEL_FAILED = false;
 		GameState.GAMEPLAY = GameState.Gameplay.LEVELS;
 		GameParams.SELECTED_LEVEL = levelNum;
