@@ -298,6 +298,8 @@ public class RaceMenusTests {
 		Unibiller.PayNextPurchaseForTest();
 		Click("bundle_1");
 		Click("play_button");
+		Program.Frames(0.6f);
+		Assert.Equal("3300", TextOf("currency_meter(Clone)/trash_currency_value"));
 		Assert.NotEqual(Color.red, Shown("revive_button/item_price_value").GetComponent<tk2dTextMesh>().color);
 		tk2dUIItem revive = Shown("revive_button").GetComponent<tk2dUIItem>();
 		revive.Click();
