@@ -142,7 +142,7 @@ public class GameState {
 
 	/// <summary>
 	/// Puts per-run counters, flags and armor back to their start values and sets CURRENT_STATE to
-	/// the given state. Speed-up, tutorial, route and rocket fields are left untouched.
+	/// the given state. Speed-up, route and rocket fields and TUTORIAL_NUM are left untouched.
 	/// </summary>
 	public static void ResetGameState(GameState.State state)
 	{
@@ -175,6 +175,10 @@ public class GameState {
 		REVIVES_IN_ROW = 0;
 
 		BOOST_USED = false;
+
+		// A tutorial left through the pause menu never clears this; GameController.Start sets it
+		// again on a tutorial level. Left set, the next level could never complete.
+		TUTORIAL_ACTIVE = false;
 
 		CURRENT_OPOSITE_DISTANCE = 0;
 

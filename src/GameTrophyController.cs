@@ -8,6 +8,14 @@ public class GameTrophyController : MonoBehaviour {
 
 	LinkedList<int> trophiesAchieved;
 
+	// What this run has already added to the totals: after a revive, HeroFailed checks again on
+	// the same run's counters, and only what the run gained since then is added.
+	private float distanceCounted;
+	private float coinsCounted;
+	private float killCounted;
+	private float gogglesCounted;
+	private float diamondsCounted;
+
 	private void Awake()
 	{
 		trophiesAchieved = new LinkedList<int>();
@@ -33,7 +41,7 @@ public class GameTrophyController : MonoBehaviour {
 
 	/// <summary>
 	/// Each check reads the stored total before appending this run's value, so the order of checks
-	/// does not matter. Calling this twice for one run adds the run's values to the totals twice.
+	/// does not matter. A second call for one run, after a revive, adds only what came since.
 	/// </summary>
 	public void CheckTrophiesAchieved()
 	{
@@ -52,7 +60,8 @@ public class GameTrophyController : MonoBehaviour {
 
 	private void CheckTotalDistanceAchieved()
 	{
-		float distance = GameState.CURRENT_DISTANCE;
+		float distance = GameState.CURRENT_DISTANCE - distanceCounted;
+		distanceCounted += distance;
 
 		// A threshold counts if the stored total plus this run reaches it; a trophy already stored
 		// as achieved is never queued again.
@@ -78,7 +87,8 @@ public class GameTrophyController : MonoBehaviour {
 
 	private void CheckTotalCoinsAchieved()
 	{
-		float coins = GameState.COINS_COLLECTED;
+		float coins = GameState.COINS_COLLECTED - coinsCounted;
+		coinsCounted += coins;
 		
 		float totalCoins = GameParams.TROPHY_TOTAL_COINS + coins;
 
@@ -102,7 +112,8 @@ public class GameTrophyController : MonoBehaviour {
 
 	private void CheckTotalKillAchieved()
 	{
-		float kill = GameState.MAFIA_CAR_KILLED;
+		float kill = GameState.MAFIA_CAR_KILLED - killCounted;
+		killCounted += kill;
 		
 		float totalKill = GameParams.TROPHY_TOTAL_KILL + kill;
 		
@@ -151,7 +162,8 @@ public class GameTrophyController : MonoBehaviour {
 	private void CheckTotalGogglesAchieved()
 	{
 		// A run adds at most 1, and only if goggles are still active when the checks run.
-		float goggles = GameState.GOGGLES_ACTIVE ? 1 : 0;
+		float goggles = (GameState.GOGGLES_ACTIVE ? 1 : 0) - gogglesCounted;
+		gogglesCounted += goggles;
 
 		float totalGoggles = GameParams.TROPHY_TOTAL_GOGGLES + goggles;
 
@@ -175,7 +187,8 @@ public class GameTrophyController : MonoBehaviour {
 
 	private void CheckTotalDiamondsAchieved()
 	{
-		float diamonds = GameState.DIAMONDS_COLLECTED;
+		float diamonds = GameState.DIAMONDS_COLLECTED - diamondsCounted;
+		diamondsCounted += diamonds;
 		
 		float totaldiamonds = GameParams.TROPHY_TOTAL_DIAMONDS + diamonds;
 

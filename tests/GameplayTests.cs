@@ -153,18 +153,6 @@ public class GameplayTests {
 		Assert.Single(TestGame.Log, line => line.StartsWith("ENEMY CAR IS NULL ON LANE"));
 	}
 
-	/// <summary>
-	/// Swerves out of the lane of a car coming down it, so that only the hero's outer box brushes the
-	/// car's side (the tap comes when the car is 35 units of sideways travel away).
-	/// </summary>
-	private static void SideHit() {
-		CarController car = SpawnCar(HeroLaneIndex, GameState.HERO_SPEED_Y - 140f, CarType.NORMAL_CAR);
-		float heroY = GameState.HERO_Y_POS;
-		Until(() => car.transform.position.y - heroY < 80f + 35f * (GameState.HERO_SPEED_Y - car.SpeedY) / 140f, 8f);
-		Tap(470f);
-		Program.Frames(1.5f);
-	}
-
 	[Fact]
 	public void ASideHitCostsOneArmorPipAndAHitAtNoArmorExplodesTheCarAndFailsTheRun() {
 		LoadLevel(4);
