@@ -9,9 +9,7 @@ public static partial class Scenes {
 	/// episodes of ten level buttons each.
 	/// </summary>
 	private static void Episodes() {
-		GameObject camera = Obj(GameParams.MAIN_CAMERA_NAME, null);
-		Add<tk2dCamera>(camera);
-		Add<Camera>(camera);
+		GameObject camera = MainCamera();
 		EpisodeController episodeController = Add<EpisodeController>(camera);
 		GameObject popup = Obj("episode_unlocked_popup", null);
 		Add<EpisodeUnlockedController>(popup);

@@ -22,11 +22,7 @@ public static partial class Scenes {
 		}
 		Add<WavesCameraController>(Sprite("waves", routeCamera, GAMEPLAY_WIDTH, 2f * 900f));
 
-		GameObject camera = Obj(GameParams.MAIN_CAMERA_NAME, null);
-		tk2dCamera tk2d = Add<tk2dCamera>(camera);
-		tk2d.TargetResolution = new Vector2(GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT);
-		tk2d.NativeResolution = new Vector2(GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT);
-		Add<Camera>(camera);
+		GameObject camera = MainCamera();
 		GameObject middleCenter = Obj("anchor_middle_center", camera, GAMEPLAY_WIDTH / 2f, GAMEPLAY_HEIGHT / 2f);
 		GameObject upperRight = Obj("anchor_upper_right", camera, GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT);
 		GameObject middleRight = Obj("anchor_middle_right", camera, GAMEPLAY_WIDTH, GAMEPLAY_HEIGHT / 2f);

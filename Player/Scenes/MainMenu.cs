@@ -13,11 +13,7 @@ public static partial class Scenes {
 	/// The kept purchase manager and music object come from the splash scene.
 	/// </summary>
 	private static void MainMenu() {
-		GameObject camera = Obj(GameParams.MAIN_CAMERA_NAME, null);
-		tk2dCamera tk2d = Add<tk2dCamera>(camera);
-		tk2d.TargetResolution = new Vector2(480f, 800f);
-		tk2d.NativeResolution = new Vector2(480f, 800f);
-		Add<Camera>(camera);
+		GameObject camera = MainCamera();
 		MainMenuController menu = Add<MainMenuController>(camera);
 
 		Sprite("main_bg", camera, 480f, 800f, 240f, 400f);

@@ -10,4 +10,14 @@ public static partial class Scenes {
 		EngineHost.Scene("episodes", Episodes);
 		EngineHost.Scene("gameplay", Gameplay);
 	}
+
+	/// <summary>"main_camera", which every scene has: the 2D Toolkit camera at 480 x 800 and the camera.</summary>
+	private static GameObject MainCamera() {
+		GameObject camera = Placeholders.Obj(GameParams.MAIN_CAMERA_NAME, null);
+		tk2dCamera tk2d = camera.AddComponent<tk2dCamera>();
+		tk2d.TargetResolution = new Vector2(480f, 800f);
+		tk2d.NativeResolution = new Vector2(480f, 800f);
+		camera.AddComponent<Camera>();
+		return camera;
+	}
 }

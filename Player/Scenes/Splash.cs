@@ -15,11 +15,7 @@ public static partial class Scenes {
 	/// the whole game (the purchase manager and the music), made only here.
 	/// </summary>
 	private static void Splash() {
-		GameObject camera = Obj(GameParams.MAIN_CAMERA_NAME, null);
-		tk2dCamera tk2d = Add<tk2dCamera>(camera);
-		tk2d.TargetResolution = new Vector2(480f, 800f);
-		tk2d.NativeResolution = new Vector2(480f, 800f);
-		Add<Camera>(camera);
+		GameObject camera = MainCamera();
 		SplashController splash = Add<SplashController>(camera);
 		splash.backgroundPrefab = Prefab(Sprite("splash_bg", null, 480f, 800f));
 		splash.gameLogoPrefab = Prefab(Sprite("game_logo", null, 300f, 150f));
