@@ -26,11 +26,6 @@ namespace UnityEngine {
 			get { return go.camera; }
 		}
 
-		public string tag {
-			get { return go.tag; }
-			set { go.tag = value; }
-		}
-
 		public override string name {
 			get { return go.name; }
 			set { go.name = value; }
@@ -42,14 +37,6 @@ namespace UnityEngine {
 
 		public T[] GetComponentsInChildren<T>() {
 			return go.GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
-			return go.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			go.SendMessage(methodName, value, options);
 		}
 	}
 

@@ -23,9 +23,6 @@ namespace UnityEngine {
 
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform();
@@ -85,15 +82,6 @@ namespace UnityEngine {
 			return default(T);
 		}
 
-		internal Component GetComponent(Type type) {
-			foreach (Component c in components) {
-				if (type.IsInstanceOfType(c) && !c.destroyed) {
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponentsInChildren<T>() {
 			return GetComponentsInChildren<T>(false);
 		}
@@ -126,16 +114,8 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public void SendMessage(string methodName) {
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options) {
 			SendMessage(methodName, null, options);
-		}
-
-		public void SendMessage(string methodName, object value) {
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		/// <summary>Calls the method of that name, private ones too, on every script of this object.</summary>

@@ -48,26 +48,18 @@ namespace UnityEngine {
 			return name + " (" + GetType().Name + ")";
 		}
 
-		/// <summary>Clones a GameObject with its children and components; a clone in the scene is awoken.</summary>
+		/// <summary>Clones a GameObject (every original here is one) with its children and components; an active clone is awoken.</summary>
 		public static Object Instantiate(Object original) {
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			GameObject clone = Clone(source);
+			GameObject clone = Clone((GameObject)original);
 			EngineHost.Added(clone);
-			if (original is Component) {
-				return clone.GetComponent(original.GetType());
-			}
 			return clone;
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			GameObject source = original as GameObject ?? ((Component)original).gameObject;
-			GameObject clone = Clone(source);
+			GameObject clone = Clone((GameObject)original);
 			clone.transform.position = position;
 			clone.transform.rotation = rotation;
 			EngineHost.Added(clone);
-			if (original is Component) {
-				return clone.GetComponent(original.GetType());
-			}
 			return clone;
 		}
 

@@ -26,13 +26,9 @@ namespace UnityEngine {
 			get { return EngineHost.FRAME; }
 		}
 
-		public static float time {
-			get { return (float)now; }
-		}
-
 		public static float realtimeSinceStartup { get; internal set; }
 
-		public static int frameCount { get; internal set; }
+		internal static int frameCount { get; set; }
 	}
 
 	public static class Debug {
@@ -76,7 +72,6 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode {
-		None,
 		Escape
 	}
 
@@ -106,10 +101,6 @@ namespace UnityEngine {
 
 		public static Touch GetTouch(int index) {
 			return touchList[index];
-		}
-
-		public static Touch[] touches {
-			get { return touchList.ToArray(); }
 		}
 
 		public static bool GetKeyDown(KeyCode key) {
@@ -145,10 +136,6 @@ namespace UnityEngine {
 			values = null;
 		}
 
-		public static bool HasKey(string key) {
-			return Values.ContainsKey(key);
-		}
-
 		public static int GetInt(string key) {
 			return GetInt(key, 0);
 		}
@@ -161,33 +148,12 @@ namespace UnityEngine {
 			Set(key, value.ToString(CultureInfo.InvariantCulture));
 		}
 
-		public static float GetFloat(string key) {
-			return GetFloat(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue) {
 			return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
 		}
 
 		public static void SetFloat(string key, float value) {
 			Set(key, value.ToString("R", CultureInfo.InvariantCulture));
-		}
-
-		public static string GetString(string key) {
-			return GetString(key, "");
-		}
-
-		public static string GetString(string key, string defaultValue) {
-			return Values.TryGetValue(key, out string v) ? v : defaultValue;
-		}
-
-		public static void SetString(string key, string value) {
-			Set(key, value);
-		}
-
-		public static void DeleteAll() {
-			Values.Clear();
-			Save();
 		}
 
 		public static void Save() {

@@ -92,10 +92,6 @@ namespace UnityEngine {
 			set { localRotation = value; }
 		}
 
-		public void Translate(Vector3 translation) {
-			Translate(translation, Space.Self);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo) {
 			position = position + (relativeTo == Space.Self ? rotation * translation : translation);
 		}
