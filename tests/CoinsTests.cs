@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The coins popup as the player reaches it: the "+" on the currency meter or a short balance in the
@@ -20,10 +21,6 @@ public class CoinsTests {
 		EngineHost.LoadScene("splash");
 		Program.Frames(2.7f);
 		Assert.Equal("main_menu", Application.loadedLevelName);
-	}
-
-	private static void Click(string name) {
-		Assert.True(Program.Click(name), "no single active button " + name);
 	}
 
 	private static bool Shown(string name) {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class EpisodesTests {
 
@@ -28,10 +29,6 @@ public class EpisodesTests {
 
 	private static float CameraX() {
 		return GameObject.Find("episode_camera").transform.localPosition.x;
-	}
-
-	private static void Click(string name) {
-		Assert.True(Program.Click(name), "no single active button " + name);
 	}
 
 	private static void BackKey() {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// The main menu as the player reaches it: splash, then the menu with its garage and trophy
@@ -17,10 +18,6 @@ public class MainMenuTests {
 		EngineHost.LoadScene("splash");
 		Program.Frames(1.1f);
 		Assert.Equal("main_menu", Application.loadedLevelName);
-	}
-
-	private static void Click(string name) {
-		Assert.True(Program.Click(name));
 	}
 
 	private static bool Shown(string name) {

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 using static RaceTest;
 
 /// <summary>
@@ -11,10 +12,6 @@ public class RaceMenusTests {
 
 	private static readonly string[] POWERUPS = { "goggle_powerup", "magnet_powerup", "antiradar_powerup" };
 	private static readonly string[] ICONS = { "goggle_icon", "magnet_powerup_icon", "anti_radar_icon" };
-
-	private static void Click(string name) {
-		Assert.True(Program.Click(name), "no single active button " + name);
-	}
 
 	/// <summary>A level with the given balance and shop visits counted so far, raced from its start menu.</summary>
 	private static void RaceLevel(int levelNum, int coins = 400, int shopVisits = 1) {

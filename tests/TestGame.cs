@@ -23,4 +23,9 @@ public static class TestGame {
 	public static bool Logged(string text) {
 		return Log.Exists(line => line.Contains(text));
 	}
+
+	/// <summary>Clicks a button as the start program's "click" does; the test fails when there is no one such button.</summary>
+	public static void Click(string name) {
+		Assert.True(Program.Click(name), "no single active button " + name);
+	}
 }

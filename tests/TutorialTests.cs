@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 using static RaceTest;
 
 /// <summary>
@@ -44,10 +45,6 @@ public class TutorialTests {
 		}
 		Assert.True(Until(() => Application.loadedLevelName == "gameplay", 2f));
 		EngineHost.Frame();
-	}
-
-	private static void Click(string name) {
-		Assert.True(Program.Click(name), "no single active button " + name);
 	}
 
 	private static void ToScene(string name) {

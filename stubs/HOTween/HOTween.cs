@@ -100,16 +100,11 @@ namespace Holoville.HOTween {
 			}
 		}
 
+		/// <summary>Only colours are tweened here.</summary>
 		private static object Between(object from, object to, float t) {
-			if (from is Color && to is Color) {
-				Color a = (Color)from;
-				Color b = (Color)to;
-				return new Color(Mathf.Lerp(a.r, b.r, t), Mathf.Lerp(a.g, b.g, t), Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
-			}
-			if (from is float && to is float) {
-				return Mathf.Lerp((float)from, (float)to, t);
-			}
-			return t >= 1f ? to : from;
+			Color a = (Color)from;
+			Color b = (Color)to;
+			return new Color(Mathf.Lerp(a.r, b.r, t), Mathf.Lerp(a.g, b.g, t), Mathf.Lerp(a.b, b.b, t), Mathf.Lerp(a.a, b.a, t));
 		}
 	}
 }
