@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using static TestGame;
+using static MenuTest;
 
 /// <summary>
 /// The coins popup as the player reaches it: the "+" on the currency meter or a short balance in the
@@ -11,24 +12,8 @@ public class CoinsTests {
 
 	/// <summary>A new run past its first play, on the main menu with its meter shown.</summary>
 	private static void OpenMenu(int coins, int launches = 1) {
-		TestGame.Reset();
-		MainMenuController.SCREEN = MainMenuController.MenuScreen.MAIN_MENU;
-		GameParams.SHOW_PROMO_CAR_IN_GARAGE = false;
-		InterstitialManager.CB_COUNTER_FOR_MENU = 10;
-		PlayerPrefs.SetInt(GameParams.GLOBAL_COINS_NAME, coins);
-		PlayerPrefs.SetInt(GameParams.FIRST_PLAY_NAME, 0);
-		PlayerPrefs.SetInt(PersistManager.GAME_COUNT_NAME, launches - 1);
-		EngineHost.LoadScene("splash");
-		Program.Frames(2.7f);
-		Assert.Equal("main_menu", Application.loadedLevelName);
-	}
-
-	private static bool Shown(string name) {
-		return GameObject.Find(name) != null;
-	}
-
-	private static string TextOf(string name) {
-		return GameObject.Find(name).GetComponent<tk2dTextMesh>().text;
+		MenuTest.OpenMenu(coins, 1, false, launches);
+		Program.Frames(1.6f);
 	}
 
 	private static int SavedCoins() {

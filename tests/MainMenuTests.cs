@@ -1,32 +1,13 @@
 using UnityEngine;
 using Xunit;
 using static TestGame;
+using static MenuTest;
 
 /// <summary>
 /// The main menu as the player reaches it: splash, then the menu with its garage and trophy
 /// screens, driven by clicks and the back key.
 /// </summary>
 public class MainMenuTests {
-
-	private static void OpenMenu(int coins, int lastLevel, bool firstPlay) {
-		TestGame.Reset();
-		MainMenuController.SCREEN = MainMenuController.MenuScreen.MAIN_MENU;
-		GameParams.SHOW_PROMO_CAR_IN_GARAGE = false;
-		PlayerPrefs.SetInt(GameParams.GLOBAL_COINS_NAME, coins);
-		PlayerPrefs.SetInt(GameParams.LAST_LEVEL_UNLOCKED_NAME, lastLevel);
-		PlayerPrefs.SetInt(GameParams.FIRST_PLAY_NAME, firstPlay ? 1 : 0);
-		EngineHost.LoadScene("splash");
-		Program.Frames(1.1f);
-		Assert.Equal("main_menu", Application.loadedLevelName);
-	}
-
-	private static bool Shown(string name) {
-		return GameObject.Find(name) != null;
-	}
-
-	private static string TextOf(string name) {
-		return GameObject.Find(name).GetComponent<tk2dTextMesh>().text;
-	}
 
 	private static float CameraX() {
 		return GameObject.Find(GameParams.MENU_CAMERA_NAME).transform.localPosition.x;
