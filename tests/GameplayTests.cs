@@ -178,6 +178,7 @@ public class GameplayTests {
 	[Fact]
 	public void MeetingTheGoalRollsTheFinishLineDownAndTheCompletedScreenPaysRatesSavesAndGoesOn() {
 		LoadLevel(6);
+		GameParams.GAME_COUNT = 2;
 		Race();
 		Program.Frames(5.2f);
 		int lane = HeroLaneIndex;
@@ -211,6 +212,7 @@ public class GameplayTests {
 		Assert.Equal("" + gained, TextOf("coins/coins_value"));
 		Assert.Equal(3, Enumerable.Range(1, 3).Count(i => Shown("star_" + i + "_value") != null));
 		Assert.Equal("" + (400 + gained), TextOf("currency_meter(Clone)/trash_currency_value"));
+		Assert.True(TestGame.Logged("[Adunion] showInterstitialAd gamegift"));
 
 		Assert.True(Program.Click("next_level_button"));
 		Assert.Equal(7, PersistManager.GetLastLevelUnlocked());
