@@ -17,7 +17,7 @@ public static class TestGame {
 		Log.Clear();
 		EngineHost.Printer = Log.Add;
 		Scenes.Register();
-		Time.timeScale = 1f;
+		UnityEngine.Random.InitState(1);
 	}
 
 	public static bool Logged(string text) {
