@@ -108,7 +108,7 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>Saved values: in a file when the start program names one, otherwise in memory.</summary>
+	/// <summary>Saved values: written by Save to a file when the start program names one, otherwise kept in memory.</summary>
 	public static class PlayerPrefs {
 
 		private static Dictionary<string, string> values;
@@ -169,7 +169,6 @@ namespace UnityEngine {
 
 		private static void Set(string key, string value) {
 			Values[key] = value;
-			Save();
 		}
 	}
 
