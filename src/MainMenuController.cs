@@ -311,6 +311,10 @@ public class MainMenuController : MonoBehaviour {
 
 	}
 
+	public void ExitPopupConfirmed() {
+		Application.Quit();
+	}
+
 	/// <summary>
 	/// Garage is at x = -width, menu at 0 and trophies at +width; with effect the camera eases
 	/// there over 0.7 s, otherwise it jumps.

@@ -163,6 +163,19 @@ public class EpisodesTests {
 		Assert.False(EpisodeController.BUTTONS_BLOCKED);
 	}
 
+	/// <summary>RateUs has no BUTTONS_BLOCKED check, so the rate link opens even under the unlock popup.</summary>
+	[Fact]
+	public void TheRateButtonOpensTheRateLinkEvenWhileThePopupBlocksTheScreen() {
+		Save(11);
+		Enter();
+		Assert.True(EpisodeController.BUTTONS_BLOCKED);
+
+		Click("rate_button");
+
+		Assert.Single(TestGame.Log.FindAll(line => line.Contains("[Adunion] linkTo gamescore")));
+		Assert.False(TestGame.Logged("[LoadLevel]"));
+	}
+
 	[Fact]
 	public void EachEpisodePopupComesOnlyOnItsFirstLevel() {
 		Save(21);

@@ -87,6 +87,18 @@ public class MainMenuTests {
 	}
 
 	[Fact]
+	public void TheExitPopupsYesButtonQuitsTheGame() {
+		OpenMenu(400, 1, false);
+		Back();
+		Assert.False(EngineHost.QuitRequested);
+
+		Click("exit_popup(Clone)/yes_button");
+
+		Assert.True(TestGame.Logged("[Application] Quit"));
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
 	public void WhileAPopupIsOpenTheOtherButtonsAndTheBackKeyDoNothing() {
 		OpenMenu(400, 1, false);
 		Back();
@@ -102,7 +114,7 @@ public class MainMenuTests {
 
 		Assert.Equal(0f, CameraX());
 		Assert.Equal(MainMenuController.MenuScreen.MAIN_MENU_EXIT_POPUP, MainMenuController.SCREEN);
-		Assert.Single(GameObject.Find("main_anchor_middle_center").GetComponentsInChildren<tk2dUIItem>());
+		Assert.Equal(2, GameObject.Find("main_anchor_middle_center").GetComponentsInChildren<tk2dUIItem>().Length);
 		Assert.False(TestGame.Logged("[LoadLevel] levelName -> episodes"));
 		Assert.False(TestGame.Logged("linkTo moregame"));
 		Assert.True(GameParams.SOUND_ENABLED);

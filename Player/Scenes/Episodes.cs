@@ -4,9 +4,9 @@ using static Placeholders;
 public static partial class Scenes {
 
 	/// <summary>
-	/// The level choice: the camera with EpisodeController and its controls (arrows, back button,
-	/// currency meter with its "+", fader), and inside it the episode camera that slides over three
-	/// episodes of ten level buttons each.
+	/// The level choice: the camera with EpisodeController and its controls (arrows, back and rate
+	/// buttons, currency meter with its "+", fader), and inside it the episode camera that slides over
+	/// three episodes of ten level buttons each.
 	/// </summary>
 	private static void Episodes() {
 		GameObject camera = MainCamera();
@@ -34,6 +34,7 @@ public static partial class Scenes {
 		Button("arrow_left", camera, camera, "Left", 40f, 400f);
 		Button("arrow_right", camera, camera, "Right", 440f, 400f);
 		Button("back_button", camera, camera, "Back", 60f, 50f);
+		Button("rate_button", camera, camera, "RateUs", 420f, 50f);
 
 		GameObject meter = Obj("currency_meter", camera, 360f, 760f);
 		Add<CurrencyMeterController>(meter);

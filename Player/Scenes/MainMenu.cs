@@ -19,8 +19,10 @@ public static partial class Scenes {
 		Sprite("main_bg", camera, 480f, 800f, 240f, 400f);
 		GameObject anchor = Obj("main_anchor_middle_center", camera, 240f, 400f);
 		menu.loadingTextPrefab = Prefab(Sprite("loading_text", null, 200f, 40f));
-		menu.exitPopupPrefab = Popup("exit_popup", "no_button", camera, "ExitPopupDismissed");
-		menu.endlessLockedPrefab = Popup("endless_locked_popup", "ok_button", camera, "EndlessLockedPopupShown");
+		GameObject exitPopup = Popup("exit_popup", "no_button", camera, "ExitPopupDismissed");
+		Button("yes_button", exitPopup, camera, "ExitPopupConfirmed", 0f, -20f);
+		menu.exitPopupPrefab = Prefab(exitPopup);
+		menu.endlessLockedPrefab = Prefab(Popup("endless_locked_popup", "ok_button", camera, "EndlessLockedPopupShown"));
 
 		GameObject meter = Obj("currency_meter", camera, 360f, 760f);
 		Add<CurrencyMeterController>(meter);
@@ -37,11 +39,11 @@ public static partial class Scenes {
 		Add<FaderController>(Sprite("fader", menuCamera, 480f, 800f));
 	}
 
-	/// <summary>A popup with no controller: its one button sends METHOD to the main camera.</summary>
+	/// <summary>A popup with no controller, not yet a prefab: its button sends METHOD to the main camera.</summary>
 	private static GameObject Popup(string name, string buttonName, GameObject camera, string method) {
 		GameObject popup = Sprite(name, null, 400f, 300f);
 		Button(buttonName, popup, camera, method, 0f, -100f);
-		return Prefab(popup);
+		return popup;
 	}
 
 	/// <summary>
