@@ -115,6 +115,8 @@ public class CarController : PoolableItemController {
                 radarField.SetActive(false);
                 radarWave.SetActive(false);
             } else {
+                radarField.SetActive(true);
+                radarWave.SetActive(true);
                 radarFieldController.heroBusted = new RadarFieldController.HeroBusted(HeroBusted);
             }
 
@@ -136,8 +138,8 @@ public class CarController : PoolableItemController {
 			
             if(locked == null) {
                 locked = GameUtils.FindChild(gameObject, "locked");
-                locked.SetActive(false);
             }
+            locked.SetActive(false);
 
         } else if (_carTypeValue == CarType.BANK_CAR) {
             bankCarAnim = GameUtils.FindChild(gameObject, "bank_car_anim");

@@ -134,7 +134,7 @@ public class EndlessFailedController : MonoBehaviour
 		// All three counters run with stage 0, and IncrementDone waits until all three have
 		// finished.
 		StartCoroutine(IncrementFieldValue(0.0f, coinsValue, 0, GameState.COINS_COLLECTED, 0));
-		StartCoroutine(IncrementFieldValue(0.0f, diamondsValue, 0, (GameState.DIAMONDS_COLLECTED*GameParams.DIAMOND_TO_COIN_CONVERTION_RATIO), 0));
+		StartCoroutine(IncrementFieldValue(0.0f, diamondsValue, 0, GameState.DIAMONDS_COLLECTED, 0));
 		StartCoroutine(IncrementFieldValue(0.0f, distanceValue, 0, GameState.CURRENT_DISTANCE, 0));
 		
 		// The counting sound plays only when at least 5 coins were collected, the same point at
@@ -305,7 +305,7 @@ public class EndlessFailedController : MonoBehaviour
 
 			iTween.MoveTo(particleCoinTransform.gameObject, iTween.Hash("x", destPoint.x,
 			                                                            "y", destPoint.y,
-			                                                            "islocal", true,
+			                                                            "islocal", false,
 			                                                            "time", 0.5f,
 			                                                            "oncomplete", "FanfareCoinDone",
 			                                                            "oncompletetarget", particleCoinTransform.gameObject,

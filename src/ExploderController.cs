@@ -9,6 +9,7 @@ public class ExploderController : MonoBehaviour {
 	private SpawnController spawnController;
 
 	private int explosionCounter = 0;
+	private int explosionSequence = 0;
 
 	private int explosionNum = 3;
 	private float delay = 0.2f;
@@ -18,9 +19,9 @@ public class ExploderController : MonoBehaviour {
 	}
 
 	public void Explode(Transform itemTransform, float width, float height, int num, float explosionDelay, bool local) {
-		// The counter is reset on every call, so starting a new sequence before the last one ends
-		// can fire the completion early or never.
+		// A new sequence restarts the count, and bursts of an earlier sequence no longer count.
 		explosionCounter = 0;
+		explosionSequence++;
 		delay = explosionDelay;
 		explosionNum = num;
 
@@ -48,6 +49,7 @@ public class ExploderController : MonoBehaviour {
 	}
 
 	IEnumerator StartSingleExplosion(float delay, Transform itemTransform, float width, float height, bool local) {
+		int sequence = explosionSequence;
 		yield return new WaitForSeconds(delay);
 
 		Vector3 pos;
@@ -68,8 +70,13 @@ public class ExploderController : MonoBehaviour {
 		// A random spin of 0 to 180 degrees keeps the pooled bursts from looking identical.
 		explosion.transform.localEulerAngles = new Vector3 (0, 0, Random.Range (0f, 180f));
 
-		// Ties the burst's finish back to this controller's counter.
-		explosion.GetComponent<SingleExplosionController>().singleExplosionComplete = new SingleExplosionController.SingleExplosionComplete(this.ExplosionComplete);
+		// Ties the burst's finish back to this controller's counter, while its sequence is still the
+		// current one.
+		explosion.GetComponent<SingleExplosionController>().singleExplosionComplete = delegate {
+			if (sequence == explosionSequence) {
+				ExplosionComplete();
+			}
+		};
 	}
 
 	public void ExplosionComplete() {

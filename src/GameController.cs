@@ -1268,6 +1268,7 @@ public class GameController : MonoBehaviour, ITouchListener {
     public void DestroyBankCarTutorial()
     {
         SetState(GameState.State.GAME_STATE_PLAY);
+        SetScreen(GameScreen.GAME);
         faderController.SetInactive();
         ShowHudButtons();
         Destroy(tutorialBank);

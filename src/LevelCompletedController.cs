@@ -445,7 +445,7 @@ public class LevelCompletedController : MonoBehaviour {
 
 			iTween.MoveTo (particleCoinTransform.gameObject, iTween.Hash ( 	"x",				destPoint.x, 
 			                                                              	"y",				destPoint.y,
-			                                                              	"islocal",			true,
+			                                                              	"islocal",			false,
 			                                                              	"time",				0.5f,
 			                                                              	"oncomplete", 		"FanfareCoinDone", 
 			                                                              	"oncompletetarget", particleCoinTransform.gameObject,

@@ -67,7 +67,7 @@ public class LevelController : MonoBehaviour {
 	public void DoClick() {
 		Debug.Log ("[DoClick] EpisodeController.BUTTONS_BLOCKED -> " + EpisodeController.BUTTONS_BLOCKED);
 
-		if (EpisodeController.BUTTONS_BLOCKED) {
+		if (EpisodeController.BUTTONS_BLOCKED || levelState == LevelState.LOCKED) {
 			return;
 		}
 

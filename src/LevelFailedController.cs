@@ -123,9 +123,7 @@ public class LevelFailedController : MonoBehaviour {
 	/* COUNT FIELD VALUES - PRIVATE */
 	private void CountFieldValues () {
 		StartCoroutine (IncrementFieldValue(0f, coinsValue, 0, GameState.COINS_COLLECTED, 0));
-		// This counts up to the diamonds' coin value, while Recalculate later counts down from the
-		// raw diamond count.
-		StartCoroutine (IncrementFieldValue(0, diamondsValue, 0, GameState.DIAMONDS_COLLECTED * GameParams.DIAMOND_TO_COIN_CONVERTION_RATIO, 0));
+		StartCoroutine (IncrementFieldValue(0, diamondsValue, 0, GameState.DIAMONDS_COLLECTED, 0));
 		
 		if (GameState.COINS_COLLECTED >= 5) {
 			MusicManager.GetInstance().PlaySound("calculating_points");
@@ -267,7 +265,7 @@ public class LevelFailedController : MonoBehaviour {
 
 			iTween.MoveTo (particleCoinTransform.gameObject, iTween.Hash ( 	"x",				destPoint.x, 
 			                                                              	"y",				destPoint.y,
-			                                                              	"islocal",			true,
+			                                                              	"islocal",			false,
 			                                                              	"time",				0.5f,
 			                                                              	"oncomplete", 		"FanfareCoinDone", 
 			                                                              	"oncompletetarget", particleCoinTransform.gameObject,

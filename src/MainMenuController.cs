@@ -341,7 +341,7 @@ public class MainMenuController : MonoBehaviour {
 		if (BUTTONS_BLOCKED) {
 			return;
 		}
-		MoveCamera(-GScreen.width, true);
+		MoveCamera(-GScreen.width, effect);
 		SetScreen(MenuScreen.CARS);
 	}
 
@@ -349,7 +349,7 @@ public class MainMenuController : MonoBehaviour {
 	/// Skips the BUTTONS_BLOCKED check so Start can place the camera whatever the flag holds.
 	/// </summary>
 	public void GoToCarsForce(bool effect) {
-		MoveCamera(-GScreen.width, true);
+		MoveCamera(-GScreen.width, effect);
 		SetScreen(MenuScreen.CARS);
 	}
 

@@ -57,10 +57,8 @@ public class MusicManager : MonoBehaviour {
 	}
 
 	public void PlayMusic(MusicType musicType, float volume) {
-		// When the type asked for is already the current MusicTypeValue, the menu theme is always
-		// loaded, whatever the type is.
 		if (MusicTypeValue == musicType) {
-			musicSource.clip = menuTheme;
+			musicSource.clip = ResolveAudioClip (musicType);
 			if (GameParams.MUSIC_ENABLED) {
 				musicSource.loop = true;
 				// ResumeMusic plays only if the source is not already playing, so a new clip set

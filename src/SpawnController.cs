@@ -212,7 +212,7 @@ public class SpawnController : MonoBehaviour
 			ObstacleCloudController controller = obstacle.GetComponent<ObstacleCloudController> ();
 			controller.FromLeft = fromLeft;
 
-			int randIndex = Random.Range (0, yPosNum.Count-1);
+			int randIndex = Random.Range (0, yPosNum.Count);
 			int yIndex = (int)yPosNum [randIndex];
 			controller.YPos = yPositions [yIndex];
 			yPosNum.RemoveAt (randIndex);
@@ -366,15 +366,16 @@ public class SpawnController : MonoBehaviour
 			int bankCarLaneNum = -1;
 			int policeCarLaneNum = -1;
 			// Each pending special car is given one random lane per batch. If that lane's timer
-			// isn't due, the flag stays set and a new lane is rolled in the next batch.
+			// isn't due or the lane is full, the flag stays set and a new lane is rolled in the next
+			// batch.
 			if (this.spawnMafiaCar) {
-				mafiaCarLaneNum = UnityEngine.Random.Range (0, 8);
+				mafiaCarLaneNum = UnityEngine.Random.Range (0, GameParams.ROAD_LANE_NUM);
 			}
 			if (this.spawnBankCar) {
-				bankCarLaneNum = UnityEngine.Random.Range (0, 8);
+				bankCarLaneNum = UnityEngine.Random.Range (0, GameParams.ROAD_LANE_NUM);
 			}
 			if (this.spawnPoliceCar) {
-				policeCarLaneNum = UnityEngine.Random.Range (0, 8);
+				policeCarLaneNum = UnityEngine.Random.Range (0, GameParams.ROAD_LANE_NUM);
 			}
 
 			for( int laneNum=GameParams.ROAD_LANE_NUM-1; laneNum>=0; laneNum--)
@@ -393,19 +394,19 @@ public class SpawnController : MonoBehaviour
 
 					// Only one car spawns per lane per batch. Mafia takes priority over bank, and
 					// bank over police.
-					if(this.spawnMafiaCar && mafiaCarLaneNum == laneNum)
+					if(this.spawnMafiaCar && mafiaCarLaneNum == laneNum && this.spawnedCars [laneNum].Count <= 4)
 					{
 						SpawnCar (laneNum, speedY, currentLaneconfig.oposite, CarType.MAFIA_CAR);
 						this.spawnMafiaCar = false;
 						currentLaneconfig.nextSpawnInterval = CalculateNextSpawnInterval(laneNum, speedY, currentLaneconfig.oposite, CarType.MAFIA_CAR);
 					}
-					else if(this.spawnBankCar && bankCarLaneNum == laneNum)
+					else if(this.spawnBankCar && bankCarLaneNum == laneNum && this.spawnedCars [laneNum].Count <= 4)
 					{
 						SpawnCar (laneNum, speedY, currentLaneconfig.oposite, CarType.BANK_CAR);
 						this.spawnBankCar = false;
 						currentLaneconfig.nextSpawnInterval = CalculateNextSpawnInterval(laneNum, speedY, currentLaneconfig.oposite, CarType.BANK_CAR);
 					}
-					else if(this.spawnPoliceCar && policeCarLaneNum == laneNum)
+					else if(this.spawnPoliceCar && policeCarLaneNum == laneNum && this.spawnedCars [laneNum].Count <= 4)
 					{
 						SpawnCar (laneNum, speedY, currentLaneconfig.oposite, CarType.POLICE_CAR);
 						this.spawnPoliceCar = false;
@@ -440,11 +441,11 @@ public class SpawnController : MonoBehaviour
 
 		if( carType == CarType.NORMAL_CAR )
 		{
-			int carNum = Random.Range(0, normalCarPrefabs.Length-1);
+			int carNum = Random.Range(0, normalCarPrefabs.Length);
 
 			// For lanes 3 to 9, prefab 0 is rerolled, so it only appears in lanes 0 to 2.
 			if(carNum == 0 && laneNum < 10 && laneNum > 2)
-				carNum = Random.Range(1, normalCarPrefabs.Length-1);
+				carNum = Random.Range(1, normalCarPrefabs.Length);
 
 			vehicleTransform = PathologicalGames.PoolManager.Pools[SpawnParams.VEHICLES_POOL_NAME].Spawn (this.normalCarPrefabs[carNum].transform, pos, Quaternion.identity, this.staticCameraTransform);
 		}

@@ -72,9 +72,9 @@ public class SpeedometerController : MonoBehaviour
 	}
 	
 	void UpdateBar(float currentValue) {
-		// Speeds above the car's maximum leave the bar where it last stood.
+		// Speeds above the car's maximum show the full bar.
 		if (currentValue > fillupValue)
-			return;
+			currentValue = fillupValue;
 		
 		// For example, a speed of 225 with a maximum of 450 shows half the bar.
 		float newClipWidth = currentValue / fillupValue;

@@ -652,9 +652,7 @@ public class HeroController : NonPoolableItemController {
 
         gameController.SetState(GameState.State.GAME_STATE_OVER);
 
-        // StopCoroutine with a string stops only coroutines started with a string;
-        // StartMagnetTimer is started with an IEnumerator, so it keeps running here. MAGNET_ACTIVE
-        // is cleared directly.
+        // StartMagnetTimer is started by name, so StopCoroutine with that name stops it here.
         StopCoroutine("StartMagnetTimer");
         GameState.MAGNET_ACTIVE = false;
 
@@ -832,7 +830,7 @@ public class HeroController : NonPoolableItemController {
         PoolManager.Pools[SpawnParams.COLLECTIBLES_POOL_NAME].Despawn(t);
 
         if (!GameState.MAGNET_ACTIVE) {
-            StartCoroutine(StartMagnetTimer());
+            StartCoroutine("StartMagnetTimer");
             StartCoroutine(StartMagnetSoundTimer());
 
             gameController.ShowMagnetIconAndBlink();

@@ -103,7 +103,7 @@ public class EndlessTests {
 
 		GameState.HERO_IMMORTAL = true;
 		HashSet<string> seen = new HashSet<string>();
-		for (int i = 0; i < 40; i++) {
+		for (int i = 0; i < 80; i++) {
 			Program.Frames(0.5f);
 			seen.UnionWith(Cars().Select(car => car.CarTypeValue.ToString()));
 			seen.UnionWith(EngineHost.ActiveObjects().Where(go => go.GetComponent<DiamondController>() != null).Select(go => go.tag));

@@ -147,6 +147,11 @@ public class GameplayTests {
 		Assert.True(Shown("mafia_car(Clone)/locked") != null);
 		Assert.True(Until(() => GameState.MAFIA_CAR_KILLED == 1, 3f));
 		Assert.InRange(GameState.COINS_COLLECTED - coins, 5, 14);
+		// The hero runs into the exploding car: it goes only when the second explosion has ended.
+		Program.Frames(0.3f);
+		mafia.CollisionWithHero();
+		Program.Frames(0.38f);
+		Assert.True(mafia.gameObject.activeSelf);
 		Assert.True(Until(() => !mafia.gameObject.activeSelf, 2f));
 		Program.Frames(0.3f);
 		Assert.Equal("1 / 5", TextOf("gp_mafiacar_meter/value"));

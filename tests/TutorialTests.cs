@@ -197,6 +197,8 @@ public class TutorialTests {
 		Assert.Equal(GameState.State.GAME_STATE_PLAY, GameState.CURRENT_STATE);
 		Program.Frames(0.2f);
 		Assert.True(Cars().First().transform.position.y < y);
+		Tap(100f);
+		Assert.Equal(4, GameState.HERO_LANE_POS);
 		Assert.True(Until(() => Shown("start_level_menu(Clone)") != null, 6f));
 		Assert.Equal(0, GameState.BANK_CAR_ROBBED);
 		Assert.True(PlayerFlowManager.IsFlowTutorialDone(2));

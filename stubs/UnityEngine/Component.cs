@@ -62,11 +62,23 @@ namespace UnityEngine {
 			return c;
 		}
 
-		/// <summary>
-		/// As in Unity, a name stops only coroutines started by name; every coroutine here is started
-		/// with an IEnumerator, so this stops nothing.
-		/// </summary>
+		/// <summary>Starts the routine of this script's method of that name, which StopCoroutine can then stop.</summary>
+		public Coroutine StartCoroutine(string methodName) {
+			Coroutine c = StartCoroutine((IEnumerator)EngineHost.FindMethod(GetType(), methodName).Invoke(this, null));
+			if (c != null) {
+				c.methodName = methodName;
+			}
+			return c;
+		}
+
+		/// <summary>As in Unity, a name stops only the coroutines started by that name.</summary>
 		public void StopCoroutine(string methodName) {
+			foreach (Coroutine c in coroutines.ToArray()) {
+				if (c.methodName == methodName) {
+					c.done = true;
+					coroutines.Remove(c);
+				}
+			}
 		}
 
 		internal void StopAllCoroutinesInternal() {

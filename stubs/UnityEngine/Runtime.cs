@@ -190,6 +190,7 @@ namespace UnityEngine {
 		private readonly MonoBehaviour owner;
 		private readonly IEnumerator routine;
 		internal bool done;
+		internal string methodName;
 		private double resumeAt;
 		private int resumeFrame;
 		private Coroutine waitingFor;
