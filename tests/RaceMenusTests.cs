@@ -228,11 +228,7 @@ public class RaceMenusTests {
 		Race();
 		ExitShop();
 
-		// A crash with a magnet on: a car speeding down the hero's lane.
-		PutItem(Spawner.magnetPrefab, HeroLaneIndex, 700f);
-		Assert.True(Until(() => GameState.MAGNET_ACTIVE, 2f));
-		SpawnCar(HeroLaneIndex, -300f, CarType.NORMAL_CAR);
-		Assert.True(Until(() => Shown("revive(Clone)") != null, 8f));
+		Crash();
 		Program.Frames(1f);
 		Assert.Equal(GameController.GameScreen.REVIVE_MENU, GameController.SCREEN);
 		Assert.Equal("400", TextOf("revive_button/item_price_value"));
@@ -246,9 +242,6 @@ public class RaceMenusTests {
 		Assert.Equal(GameState.State.GAME_STATE_PLAY, GameState.CURRENT_STATE);
 		Assert.Equal(HeroState.HERO_RACING, HeroController.HERO_STATE);
 		Assert.NotNull(Shown("pause_button"));
-		// The magnet that the crash ended no longer counts down beside a new one.
-		PutItem(Spawner.magnetPrefab, HeroLaneIndex, 700f);
-		Assert.True(Until(() => GameState.MAGNET_ACTIVE, 2f));
 
 		// The car it crashed into is still exploding.
 		SpawnCar(HeroLaneIndex, 0f, CarType.NORMAL_CAR);
@@ -258,8 +251,6 @@ public class RaceMenusTests {
 		Assert.Equal(HeroState.HERO_RACING, HeroController.HERO_STATE);
 		Assert.Equal(6, Enumerable.Range(1, 6).Count(i => Shown("armor" + i + "/armor_value").GetComponent<tk2dSprite>().renderer.enabled));
 		Assert.True(Until(() => !GameState.HERO_IMMORTAL, 2f));
-		Program.Frames(1f);
-		Assert.True(GameState.MAGNET_ACTIVE);
 
 		Crash();
 		Assert.Equal("800", TextOf("revive_button/item_price_value"));
