@@ -83,8 +83,8 @@ public class AudioController : MonoBehaviour {
 		}
 	}
 
-	private void SetSoundIcons(bool flag) {
-		if (flag) {
+	private void SetSoundIcons(bool soundEnabled) {
+		if (soundEnabled) {
 			soundOn.active = true;
 			soundOff.active = false;
 		}
@@ -94,8 +94,8 @@ public class AudioController : MonoBehaviour {
 		}
 	}
 
-	private void SetMusicIcons(bool flag) {
-		if (flag) {
+	private void SetMusicIcons(bool musicEnabled) {
+		if (musicEnabled) {
 			musicOn.active = true;
 			musicOff.active = false;
 		}
