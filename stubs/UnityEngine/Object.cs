@@ -112,11 +112,11 @@ namespace UnityEngine {
 				if (c is Transform || c.destroyed) {
 					continue;
 				}
-				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-				cc.go = copy;
-				CopySerialized(c, cc);
-				copy.components.Add(cc);
-				map[c] = cc;
+				Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+				componentCopy.go = copy;
+				CopySerialized(c, componentCopy);
+				copy.components.Add(componentCopy);
+				map[c] = componentCopy;
 			}
 			foreach (Transform child in source.transform.children) {
 				if (!child.gameObject.destroyed) {
