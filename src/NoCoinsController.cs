@@ -21,7 +21,7 @@ public class NoCoinsController : MonoBehaviour {
 
 		// Starts one and a half screen widths to the right, then slides to x=0 in 0.7 s regardless
 		// of the pause.
-		transform.localPosition = new Vector3((float)GScreen.width * 3/2, 0, SpawnParams.Z_INGAME_MENU);
+		transform.localPosition = new Vector3(GScreen.width * 3/2, 0, SpawnParams.Z_INGAME_MENU);
 
 
 		iTween.MoveTo (gameObject, iTween.Hash("x", 0, 
