@@ -176,24 +176,24 @@ public class PXPaymentController : MonoBehaviour
     public Transform GetAnchorMiddleCenter()
     {
         // Stays null for SPLASH, so callers get null there.
-        Transform transform = null;
+        Transform anchor = null;
 
         if (PX_ACTIVE_SCENE == PXActiveScene.MAIN_MENU)
         {
             // Menu scenes use main_anchor_middle_center and gameplay uses anchor_middle_center.
-            transform = GameObject.Find("main_anchor_middle_center").transform;
+            anchor = GameObject.Find("main_anchor_middle_center").transform;
         }
         else if (PX_ACTIVE_SCENE == PXActiveScene.EPISODES)
         {
-            transform = GameObject.Find("main_anchor_middle_center").transform;
+            anchor = GameObject.Find("main_anchor_middle_center").transform;
         }
         else if (PX_ACTIVE_SCENE == PXActiveScene.GAMEPLAY_REVIVE ||
             PX_ACTIVE_SCENE == PXActiveScene.GAMEPLAY_BEFORE_START_STORE)
         {
-            transform = GameObject.Find("anchor_middle_center").transform;
+            anchor = GameObject.Find("anchor_middle_center").transform;
         }
 
-        return transform;
+        return anchor;
     }
 
     /* IMPLEMENT THIS METHODS IN UNITY FOR BEHAVIOR */
