@@ -83,7 +83,7 @@ public class EpisodeController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		UpdateGlobalTrashCurrency();
-		bool checkUnlocked = CheckEpisodeUnlocked();
+		CheckEpisodeUnlocked();
 	}
 
 	/// <summary>
