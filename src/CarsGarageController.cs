@@ -113,11 +113,10 @@ public class CarsGarageController : MonoBehaviour {
 		// Runs after the price has been deducted, so adding the price back gives the starting
 		// figure.
 		float tempValue = GameParams.GLOBAL_TRASH_CURRENCY+valueToDecrement;
-		float destValue = GameParams.GLOBAL_TRASH_CURRENCY;
 		float time = 0.5f;
 		float iterations = 15;
 		float chunkedTime = time/iterations;
-		float chunkedValue = Mathf.Ceil((float)valueToDecrement/iterations);
+		float chunkedValue = Mathf.Ceil(valueToDecrement/iterations);
 		for(int i=0;i<iterations;i++){
 			tempValue -=  chunkedValue;
 			globalTrashCurrency.text = ""+tempValue;
