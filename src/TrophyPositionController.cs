@@ -16,7 +16,7 @@ public class TrophyPositionController : MonoBehaviour {
 
         // The array size and the trophy_NN names must stay in step with the children under this
         // object.
-        trophies = new GameObject[18];
+        trophies = new GameObject[Trophy.TROPHY_NUM];
         trophies [0] = GameUtils.FindChild (gameObject, "trophy_01");
         trophies [1] = GameUtils.FindChild (gameObject, "trophy_02");
         trophies [2] = GameUtils.FindChild (gameObject, "trophy_03");
