@@ -10,16 +10,16 @@ public class CarsCounterController : MonoBehaviour {
 	/// </summary>
 	public void SetCarsCounter() {
 
-		int num = 0;
+		int affordableCars = 0;
 		int coins = PersistManager.GetGlobalTrashCurrency();
 		foreach (HeroCarInfo info in CarsGarageController.HERO_CAR_INFOS) {
 			// A price equal to the coin balance counts as affordable.
 			if (!info.Equipped && coins >= info.Price) {
-				num++;
+				affordableCars++;
 			}
 		}
 		
-		if (num == 0) {
+		if (affordableCars == 0) {
 
 			gameObject.SetActive(false);
 
@@ -27,7 +27,7 @@ public class CarsCounterController : MonoBehaviour {
 
 			carsNumCounter = GameUtils.FindChild(gameObject, "cars_counter_num").GetComponent<tk2dTextMesh>();
 
-			carsNumCounter.text = "" + num;
+			carsNumCounter.text = "" + affordableCars;
 			carsNumCounter.Commit();
 
 		}
@@ -35,7 +35,7 @@ public class CarsCounterController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Hides the badge; SetCarsCounter never turns it back on, even once num is above zero.
+	/// Hides the badge; SetCarsCounter never turns it back on, even once affordableCars is above zero.
 	/// </summary>
 	public void Reset() {
 		gameObject.SetActive(false);
