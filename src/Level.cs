@@ -279,11 +279,11 @@ public class Level {
 		LEVELS[29] = level30;
 		
 		// The reward is 10 times the level number: level 1 gives 10 and level 30 gives 300.
-		int rewardY = 10;
-		int x = 1;
+		int rewardPerLevel = 10;
+		int levelNum = 1;
 		foreach(Level level in LEVELS) {
-			level.Reward = rewardY * x;
-			x++;
+			level.Reward = rewardPerLevel * levelNum;
+			levelNum++;
 		}
 		
 		Debug.Log("Levels created.");
