@@ -38,8 +38,8 @@ public static partial class Scenes {
 		spawn.hero4Prefab = heroes[3];
 		spawn.hero5Prefab = heroes[4];
 
-		// SpawnController draws Random.Range(0, Length - 1), so a last entry is never picked: with two,
-		// the first runs on lanes 0 to 2 and the second, rerolled from the first, on the others.
+		// SpawnController draws Random.Range(0, Length) and rerolls the first entry on lanes above 2, so
+		// with two the first runs only on lanes 0 to 2 and the second on every lane.
 		spawn.normalCarPrefabs = new GameObject[2];
 		for (int i = 0; i < spawn.normalCarPrefabs.Length; i++) {
 			spawn.normalCarPrefabs[i] = Prefab(Car("car_" + (i + 1)));
