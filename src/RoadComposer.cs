@@ -13,7 +13,7 @@ public class RoadComposer : MonoBehaviour {
 
       GameState.Road route = GameState.CURRENT_ROUTE;
       Transform routeCameraTransform =
-        GameObject.Find(GameParams.ROUTE_CAMERA_NAME).transform as Transform;
+        GameObject.Find(GameParams.ROUTE_CAMERA_NAME).transform;
 
       GameObject episodeOne = GameUtils.FindChild(routeCameraTransform.gameObject, "episode_1");
       GameObject episodeTwo = GameUtils.FindChild(routeCameraTransform.gameObject, "episode_2");

@@ -612,7 +612,7 @@ public class SpawnController : MonoBehaviour
 		if( y > GScreen.height || y < 0) y = GScreen.height/2;
 		if( coinNum > 0 )
 		{
-			GameObject coinText = (GameObject)Instantiate (this.flyAwayTextPrefab) as GameObject;
+			GameObject coinText = (GameObject)Instantiate (this.flyAwayTextPrefab);
 			FlyAwayTextController ct = coinText.GetComponent<FlyAwayTextController>();
 			ct.Value = coinNum;
 			ct.IsCoin = true;
@@ -622,7 +622,7 @@ public class SpawnController : MonoBehaviour
 		}
 		if( diamondsNum > 0 )
 		{
-			GameObject coinText = (GameObject)Instantiate (this.flyAwayTextPrefab) as GameObject;
+			GameObject coinText = (GameObject)Instantiate (this.flyAwayTextPrefab);
 			FlyAwayTextController ct = coinText.GetComponent<FlyAwayTextController>();
 			ct.Value = diamondsNum;
 			ct.IsCoin = false;
@@ -775,7 +775,7 @@ public class SpawnController : MonoBehaviour
 
 	public void SpawnMissed(float delay)
 	{
-		GameObject textTransform = (GameObject)Instantiate (this.missedPrefab) as GameObject;
+		GameObject textTransform = (GameObject)Instantiate (this.missedPrefab);
 		if (delay > 0)
 						textTransform.GetComponent<FlyAwayEffect> ().delay = delay;
 		textTransform.transform.parent = this.anchorMiddleCenter;
