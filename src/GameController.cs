@@ -804,14 +804,14 @@ public class GameController : MonoBehaviour, ITouchListener {
 		        levelComplete.transform.parent = anchorMiddleCenter;
 			}
 			else {
-				int likeOrRate = PersistManager.GetLikeRateCounter();
+				int likeRateCounter = PersistManager.GetLikeRateCounter();
 				
 				int likeRateSwitchValue = PersistManager.GetLikeRateSwitchValue();
 				// A prompt appears once the counter passes 3, so on the fourth win after a reset.
 				// The switch value then alternates between the like popup (0) and the rate popup
 				// (1) until both have been given. Neither popup opens the level-complete menu
 				// here; LikeRateUsDone does.
-				if(likeOrRate > 3) {
+				if(likeRateCounter > 3) {
 					
 					PersistManager.ResetLikeRateCounter();
 					

@@ -592,13 +592,13 @@ public class SpawnController : MonoBehaviour
 		else if (GameParams.SELECTED_CAR == 4)
 			prefab = this.hero5Prefab;
 		
-		GameObject hero1 = (GameObject)GameObject.Instantiate (prefab, Vector3.zero, Quaternion.identity);
+		GameObject hero = (GameObject)GameObject.Instantiate (prefab, Vector3.zero, Quaternion.identity);
 
-		hero1.transform.parent = this.staticCameraTransform;
+		hero.transform.parent = this.staticCameraTransform;
 		
-		this.spawnedItems.AddFirst (hero1);	
+		this.spawnedItems.AddFirst (hero);	
 
-		return hero1;
+		return hero;
 	}
 	public void SpawnItemsFromBankVehicle(int coinNum, int diamondsNum, float x, float y)
 	{
@@ -622,15 +622,15 @@ public class SpawnController : MonoBehaviour
 		}
 		if( diamondsNum > 0 )
 		{
-			GameObject coinText = (GameObject)Instantiate (this.flyAwayTextPrefab);
-			FlyAwayTextController ct = coinText.GetComponent<FlyAwayTextController>();
+			GameObject diamondText = (GameObject)Instantiate (this.flyAwayTextPrefab);
+			FlyAwayTextController ct = diamondText.GetComponent<FlyAwayTextController>();
 			ct.Value = diamondsNum;
 			ct.IsCoin = false;
 			// The diamond text waits half a second so it doesn't overlap the coin text at the same
 			// spot.
 			ct.Delay = 0.5F;
-			coinText.transform.parent = this.staticCameraTransform;
-			coinText.transform.localPosition = new Vector3(x, y, SpawnParams.Z_GAME_ACTION);			
+			diamondText.transform.parent = this.staticCameraTransform;
+			diamondText.transform.localPosition = new Vector3(x, y, SpawnParams.Z_GAME_ACTION);			
 		}
 	}
 
@@ -775,11 +775,11 @@ public class SpawnController : MonoBehaviour
 
 	public void SpawnMissed(float delay)
 	{
-		GameObject textTransform = (GameObject)Instantiate (this.missedPrefab);
+		GameObject missedText = (GameObject)Instantiate (this.missedPrefab);
 		if (delay > 0)
-						textTransform.GetComponent<FlyAwayEffect> ().delay = delay;
-		textTransform.transform.parent = this.anchorMiddleCenter;
-		textTransform.transform.localPosition = new Vector3 (0,0,SpawnParams.Z_GAME_ACTION-1);
+						missedText.GetComponent<FlyAwayEffect> ().delay = delay;
+		missedText.transform.parent = this.anchorMiddleCenter;
+		missedText.transform.localPosition = new Vector3 (0,0,SpawnParams.Z_GAME_ACTION-1);
 	}
 
 	//---------
