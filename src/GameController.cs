@@ -555,7 +555,6 @@ public class GameController : MonoBehaviour, ITouchListener {
         {
             beforeStartStore = Instantiate(beforeStartStorePrefab) as GameObject;
             beforeStartStore.transform.parent = anchorMiddleCenter;
-            BeforeStartShopController beforeStartShopController = beforeStartStore.GetComponent<BeforeStartShopController>();
             startCounterController.CurrentValue = 5;
             HideHudButtons();
         }

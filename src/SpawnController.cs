@@ -478,7 +478,6 @@ public class SpawnController : MonoBehaviour
 
 	private void AddCarToSpawnedList(int laneNum, GameObject car, float carSpeedY)
 	{
-		int countOnLane = this.spawnedCars [laneNum].Count;
 		this.spawnedCars [laneNum].AddFirst (car);
 	}
 
@@ -851,7 +850,7 @@ public class SpawnController : MonoBehaviour
 	{
 		for( int i=0; i<num; i++)
 		{
-			Transform particleStar = PathologicalGames.PoolManager.Pools[SpawnParams.INGAME_MENU_POOL_NAME].Spawn (this.particleStarPrefab.transform, pos, Quaternion.identity, t);
+			PathologicalGames.PoolManager.Pools[SpawnParams.INGAME_MENU_POOL_NAME].Spawn (this.particleStarPrefab.transform, pos, Quaternion.identity, t);
 			yield return new WaitForSeconds(0.02F);			
 		}
 	}
@@ -865,7 +864,7 @@ public class SpawnController : MonoBehaviour
 	{
 		for( int i=0; i<num; i++)
 		{
-			Transform particGP = PathologicalGames.PoolManager.Pools[SpawnParams.COLLECTIBLES_POOL_NAME].Spawn (this.gpParticleStarPrefab.transform, pos, Quaternion.identity, this.staticCameraTransform);
+			PathologicalGames.PoolManager.Pools[SpawnParams.COLLECTIBLES_POOL_NAME].Spawn (this.gpParticleStarPrefab.transform, pos, Quaternion.identity, this.staticCameraTransform);
 			yield return new WaitForSeconds(delay);			
 		}
 	}
@@ -891,7 +890,7 @@ public class SpawnController : MonoBehaviour
 		foreach(GameObject destroyPartPrefab in this.dpGenericPrefabs)
 		{
 			Vector3 pos = new Vector3(t.localPosition.x + UnityEngine.Random.Range (-w/2, w/2), t.localPosition.y + UnityEngine.Random.Range (-h/2, h/2), t.localPosition.z);
-			Transform destoryPart = PathologicalGames.PoolManager.Pools[SpawnParams.EXPLOSION_POOL_NAME].Spawn (destroyPartPrefab.transform, pos, Quaternion.identity, this.staticCameraTransform);
+			PathologicalGames.PoolManager.Pools[SpawnParams.EXPLOSION_POOL_NAME].Spawn (destroyPartPrefab.transform, pos, Quaternion.identity, this.staticCameraTransform);
 			yield return new WaitForSeconds(0.05F);			
 		}
 	}
@@ -918,7 +917,7 @@ public class SpawnController : MonoBehaviour
 	
 	public void SpawnSmallExplosion(Vector3 pos, Transform parentTransform)
 	{
-		Transform item = PathologicalGames.PoolManager.Pools[SpawnParams.EXPLOSION_POOL_NAME].Spawn (this.smallExplosionPrefab.transform, pos, Quaternion.identity, parentTransform);
+		PathologicalGames.PoolManager.Pools[SpawnParams.EXPLOSION_POOL_NAME].Spawn (this.smallExplosionPrefab.transform, pos, Quaternion.identity, parentTransform);
 	}
 
 	// Explosion Smoke
