@@ -65,7 +65,7 @@ public class ExploderController : MonoBehaviour {
 		}
 
 		
-		GameObject explosion = (GameObject)spawnController.SpawnExplosion (pos, itemTransform);
+		GameObject explosion = spawnController.SpawnExplosion (pos, itemTransform);
 
 		// A random spin of 0 to 180 degrees keeps the pooled bursts from looking identical.
 		explosion.transform.localEulerAngles = new Vector3 (0, 0, Random.Range (0f, 180f));
