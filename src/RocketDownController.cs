@@ -42,9 +42,9 @@ public class RocketDownController : MonoBehaviour
 			yield break;
 		}
 		// The rocket starts at half the screen height, directly above the target's world x.
-		transform.transform.localPosition = new Vector3(_enemyTransform.position.x,
-												   GScreen.height / 2f,
-												   SpawnParams.Z_ROCKET_VALUE);
+		transform.localPosition = new Vector3(_enemyTransform.position.x,
+		                                      GScreen.height / 2f,
+		                                      SpawnParams.Z_ROCKET_VALUE);
 		transform.localScale = new Vector3(RocketController.ROCKET_SCALE,
 		                                   RocketController.ROCKET_SCALE,
 		                                   RocketController.ROCKET_SCALE);
@@ -107,8 +107,7 @@ public class RocketDownController : MonoBehaviour
 				// The step is ten times the vertical gap per second, so the rocket slows as it
 				// closes in. For example, a gap of 100 at 60 fps moves it about 16.7 units in one
 				// frame.
-				float deltaY = transform.position.y;
-				float distY = deltaY - _enemyTransform.position.y;
+				float distY = transform.position.y - _enemyTransform.position.y;
 				transform.Translate(Vector3.down * Time.deltaTime * distY * 10f, Space.Self);
 			}
 			else
