@@ -66,19 +66,17 @@ public class CoinController : PoolableItemController {
 
         if(magnetActive) {
                 
-            float cuttentX = transform.position.x;
-
             // Horizontal pull scales with the distance to the hero, so coins ease in; the pull is
             // weaker while boosting.
-            float absX = cuttentX - GameState.HERO_X_POS;
+            float distX = transform.position.x - GameState.HERO_X_POS;
 
             if(GameState.BOOST_ACTIVE) {
                 transform.Translate (
-                    Vector3.left * Time.deltaTime * absX * 8.0f, 
+                    Vector3.left * Time.deltaTime * distX * 8.0f, 
                     Space.World);
             } else {
                 transform.Translate (
-                    Vector3.left * Time.deltaTime * absX * 15.0f, 
+                    Vector3.left * Time.deltaTime * distX * 15.0f, 
                     Space.World);
             }
 

@@ -48,17 +48,15 @@ public class DiamondController : PoolableItemController {
         // Unlike coins, diamonds are pulled only while inside the magnet zone on each frame.
         if(GameState.MAGNET_ACTIVE && (currentY < GScreen.height - (GScreen.height / 4.0f)) && (currentY >= GameState.HERO_Y_POS)) {
 
-            float cuttentX = transform.position.x;
-
-            float absX = cuttentX - GameState.HERO_X_POS;
+            float distX = transform.position.x - GameState.HERO_X_POS;
 
             if(GameState.BOOST_ACTIVE) {
                 transform.Translate (
-                    Vector3.left * Time.deltaTime * absX * 8.0f, 
+                    Vector3.left * Time.deltaTime * distX * 8.0f, 
                     Space.World);
             } else {
                 transform.Translate (
-                    Vector3.left * Time.deltaTime * absX * 15.0f, 
+                    Vector3.left * Time.deltaTime * distX * 15.0f, 
                     Space.World);
             }
 
