@@ -235,7 +235,7 @@ public class HeroController : NonPoolableItemController {
             laneNumber = GameParams.ROAD_LANE_NUM;
         }
 
-        float x = GameParams.LANE_ANCHOR_POINTS[laneNumber - 1]; ;
+        float x = GameParams.LANE_ANCHOR_POINTS[laneNumber - 1];
         // The car is always placed one third of the way up the screen.
         float y = GScreen.height / 3f;
         float z = SpawnParams.Z_GAME_ACTION;
@@ -739,10 +739,10 @@ public class HeroController : NonPoolableItemController {
 
             if (tag == "car") {
 
-                CarController co = other.gameObject.GetComponent<CarController>();
+                CarController carController = other.gameObject.GetComponent<CarController>();
                 // Cars that are already being destroyed are ignored.
-                if (co.Destroying == false) {
-                    CarType carType = co.CarTypeValue;
+                if (carController.Destroying == false) {
+                    CarType carType = carController.CarTypeValue;
                     CollisionWithCar(carType);
                 }
             }
@@ -965,8 +965,8 @@ public class HeroController : NonPoolableItemController {
 
         if (carGO != null) {
 
-            CarController co = carGO.GetComponent<CarController>();
-            co.ActivateTargetAim();
+            CarController carController = carGO.GetComponent<CarController>();
+            carController.ActivateTargetAim();
         }
         else {
 
@@ -1019,8 +1019,8 @@ public class HeroController : NonPoolableItemController {
 
             carGO = spawnController.GetEnemyCarOnLane(i);
             if (carGO != null) {
-                CarController co = carGO.GetComponent<CarController>();
-                if (co.visible) {
+                CarController carController = carGO.GetComponent<CarController>();
+                if (carController.visible) {
                     break;
                 }
                 else {
@@ -1040,8 +1040,8 @@ public class HeroController : NonPoolableItemController {
 
             carGO = spawnController.GetEnemyCarOnLane(i);
             if (carGO != null) {
-                CarController co = carGO.GetComponent<CarController>();
-                if (co.visible) {
+                CarController carController = carGO.GetComponent<CarController>();
+                if (carController.visible) {
                     break;
                 }
                 else {
