@@ -85,8 +85,6 @@ public class CoinLaneController : PoolableItemController {
 
 		float laneAnchorX = GameParams.LANE_ANCHOR_POINTS[lanePosition];
 
-		Transform cameraTransform = staticCameraTransform;
-
 		for(int i = 0; i < _coinsNum; i++) {
 
 			// Coins begin a tenth of a screen above the top and are spaced 1.5 coin heights apart;
@@ -95,7 +93,7 @@ public class CoinLaneController : PoolableItemController {
 
 			Vector3 coinPosition = new Vector3 (laneAnchorX, coinPositionY, SpawnParams.Z_ITEM_VALUE);
 
-			spawnController.SpawnSingleCoin(coinPosition, cameraTransform, true, i);
+			spawnController.SpawnSingleCoin(coinPosition, staticCameraTransform, true, i);
     	}
     }
 	
