@@ -161,8 +161,8 @@ public class BeforeStartShopController : MonoBehaviour
 				// The counter is read before it is increased, so a stored value of 0 makes this
 				// first counted visit free, then 10, 20 and so on. Example: stored 9 means a paid
 				// visit, and the counter becomes 10, so the next visit is free.
-				int powerupsPrice = PersistManager.GetPowerupsForFreeCounter();
-				if(powerupsPrice % 10 == 0){
+				int powerupsForFreeCounter = PersistManager.GetPowerupsForFreeCounter();
+				if(powerupsForFreeCounter % 10 == 0){
 					powerupsForFree = true;
 				}
 				PersistManager.IncreasePowerupsForFreeCounter();
@@ -185,8 +185,8 @@ public class BeforeStartShopController : MonoBehaviour
 		} else {
 			// In endless mode the free-visit rule always applies, with no tutorial or level
 			// layout.
-			int powerupsPrice = PersistManager.GetPowerupsForFreeCounter();
-			if(powerupsPrice % 10 == 0){
+			int powerupsForFreeCounter = PersistManager.GetPowerupsForFreeCounter();
+			if(powerupsForFreeCounter % 10 == 0){
 				powerupsForFree = true;
 			}
 			PersistManager.IncreasePowerupsForFreeCounter();
