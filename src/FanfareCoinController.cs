@@ -5,9 +5,6 @@ using UnityEngine;
 /// </summary>
 public class FanfareCoinController : MonoBehaviour
 {
-	public FanfareCoinController() {
-	}
-
 	public void FanfareCoinDone() {
 		Destroy(gameObject);
 	}
