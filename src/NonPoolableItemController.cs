@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class NonPoolableItemController : AbstractItemController {
 	
-  public NonPoolableItemController() 
-  {
-  }
-
 	/// <summary>
 	/// Unregisters from the spawn controller before destroying the object.
 	/// </summary>

@@ -5,10 +5,6 @@ public class PoolableItemController : AbstractItemController {
 	
 	protected string _poolName;
 	
-	public PoolableItemController() 
-	{
-  }
-
   public string PoolName {
 		get { 
 			return _poolName;

@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class RoadPart : MonoBehaviour {
 
-  public RoadPart()
-  {
-  }
-
   void Awake() 
   {
   }
